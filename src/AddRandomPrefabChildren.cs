@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// Has no fields and no methods.
+/// </summary>
+public class AddRandomPrefabChildren : MonoBehaviour
+{
+}

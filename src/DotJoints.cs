@@ -1,0 +1,28 @@
+using UnityEngine;
+using System;
+using Sirenix.Serialization;
+/// <summary>
+/// Update scans the joints every frame and stops at the first connected body that has no Damagable.
+/// </summary>
+public class DotJoints : MonoBehaviour
+{
+	public float mDamage;
+
+	public float mInterval;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		ConfigurableJoint[] components = GetComponents<ConfigurableJoint>();
+		foreach (ConfigurableJoint configurableJoint in components)
+		{
+			if ((UnityEngine.Object)configurableJoint.connectedBody.transform.GetComponent<Damagable>() == (UnityEngine.Object)null)
+			{
+				break;
+			}
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+/// <summary>
+/// Has no fields, and its Start and Update are empty.
+/// </summary>
+public class IsSticky : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}

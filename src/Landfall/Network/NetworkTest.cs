@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using UnityEngine;
+using ExitGames.Client.Photon;
+using Landfall.Network;
+using Ext = ExitGames.Client.Photon.LoadBalancing;
+using TABGPhoton.Common;
+
+namespace Landfall.Network
+{
+    /// <summary>
+    /// Test listener that switches Photon interest groups with number keys.
+    /// </summary>
+    public class NetworkTest : MonoBehaviour, IPhotonPeerListener
+    {
+        [SerializeField] GameObject m_PlayerObject;
+        GameObject m_SpawnedPlayer;
+        PhotonPeer m_Peer;
+        byte[] m_Groups;
+        // Start is called before the first frame update
+        void Start()
+        {
+        
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Alpha2))
+            {
+                ChangeGroup(2);
+            }
+            if (Input.GetKeyDown(KeyCode.Alpha3))
+            {
+                ChangeGroup(3);
+            }
+
+            // Groups stay null until the first key press, so nothing is logged before then.
+            if(m_Groups == null)
+            {
+                return;
+            }
+            Debug.Log("Group: " + m_Groups[0]);
+        }
+
+
+        void OnJoinedLobby()
+        {
+        
+        }
+
+        void OnPhotonRandomJoinFailed()
+        {
+            Debug.Log("No rooms: ");
+
+        }
+
+        void OnJoinedRoom()
+        {
+            Debug.Log("Joined room");
+            SpawnPlayer();
+        }
+        /// <summary>
+        /// Replaces the single current group; the previous set is sent for removal and the new one
+        /// for addition.
+        /// </summary>
+        void ChangeGroup(byte group)
+        {
+            // m_Groups is overwritten next, so the old value is kept to be sent for removal.
+            byte[] oldgroup = null;
+
+            oldgroup = m_Groups;
+            m_Groups = new byte[] { group };
+
+            Dictionary<byte, object> param = new Dictionary<byte, object>();
+
+            // Parameter keys 239 and 238 carry the groups to remove and to add; the remove entry
+            // is only sent once a group was already joined.
+            if (oldgroup != null) { param[(byte)127 + 112] = oldgroup; }
+            if (m_Groups != null) { param[(byte)127 + 111] = m_Groups; }
+
+            // m_Peer is never assigned in this class, so ChangeGroup needs it set before a key is
+            // pressed.
+            m_Peer.OpCustom((byte)OperationCode.ChangeGroup, param, true); // this is an immediate operation and will change group memberships directly, so don't switch our current group
+        }
+        void SpawnPlayer()
+        {
+        }
+
+        public void DebugReturn(DebugLevel level, string message)
+        {
+            Debug.Log(level + " : " + message);
+        }
+
+        public void OnOperationResponse(OperationResponse operationResponse)
+        {
+            Debug.Log("Op: " + (OperationCode)operationResponse.OperationCode);
+
+            // Only Authenticate is told apart; its return code is read but not acted on.
+            switch (operationResponse.OperationCode)
+            {
+                case (byte)OperationCode.Authenticate:
+                    {
+                        Debug.Log("OpAuth: ");
+
+                        short returnCode = operationResponse.ReturnCode;
+                    
+                        break;
+                    }
+            }
+       
+        }
+
+        public void OnStatusChanged(StatusCode statusCode)
+        {
+            Debug.Log("Status: " + statusCode);
+        }
+
+        public void OnEvent(EventData eventData)
+        {
+            switch (eventData.Code)
+            {
+                case (byte)EventCode.AppStats:
+                    {
+                        Debug.Log("AppStats Event: ");
+                        break;
+                    }
+                case (byte)EventCode.ErrorInfo:
+                    {
+                        Debug.Log("ErrorInfo Event: ");
+                        break;
+                    }
+                case (byte)EventCode.GameList:
+                    {
+                        Debug.Log("GameList Event: ");
+                        break;
+                    }
+                case (byte)EventCode.GameListUpdate:
+                    {
+                        Debug.Log("GameListUpdate Event: ");
+                        break;
+                    }
+                case (byte)PhotonEventCode.Join:
+                    {
+                        Debug.Log("Join Event: ");
+                        break;
+                    }
+                // Any event code not listed above is logged by its number.
+                default:
+                    {
+                        Debug.Log("Unhanlded Event: " + eventData.Code);
+                        break;
+                    }
+            }
+
+
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+using Sirenix.Serialization;
+/// <summary>
+/// Once mTurnOnAfterSec seconds have passed, switches on gravity for every child Rigidbody found at
+/// Start, then stops checking.
+/// </summary>
+public class TurnOnGravity : MonoBehaviour
+{
+	private Rigidbody[] mBodies;
+
+	public float mTurnOnAfterSec;
+
+	private float mLifeTime;
+
+	private bool mOnce;
+
+	private void Start()
+	{
+		mBodies = GetComponentsInChildren<Rigidbody>();
+	}
+
+	private void Update()
+	{
+		if (!mOnce)
+		{
+			mLifeTime += Time.deltaTime;
+			if (mLifeTime > mTurnOnAfterSec)
+			{
+				mOnce = true;
+				Rigidbody[] array = mBodies;
+				foreach (Rigidbody rigidbody in array)
+				{
+					rigidbody.useGravity = true;
+				}
+			}
+		}
+	}
+}
