@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using Sirenix.Serialization;
 public class AddScaleJiggleOnTextChange : MonoBehaviour
 {
 	private ScaleJiggle scaleJiggle;

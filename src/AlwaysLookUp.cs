@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sirenix.Serialization;
 public class AlwaysLookUp : MonoBehaviour
 {
 	private Vector3 startRot;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Sirenix.Serialization;
 /// <summary>
 /// Every tick, damages each live Damagable joined to this object by a ConfigurableJoint, then kicks
 /// this body with a random impulse for each hit.

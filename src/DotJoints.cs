@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Sirenix.Serialization;
 /// <summary>
 /// Update scans the joints every frame and stops at the first connected body that has no Damagable.
 /// </summary>

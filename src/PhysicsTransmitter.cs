@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sirenix.Serialization;
 /// <summary>
 /// Has no fields, and its Start and Update are empty.
 /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Sirenix.Serialization;
 /// <summary>
 /// Keeps active only the terrain-root children in a 3x3 block of 256-unit cells around the camera.
 /// Every other active child is switched off each frame.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sirenix.Serialization;
 /// <summary>
 /// Once mTurnOnAfterSec seconds have passed, switches on gravity for every child Rigidbody found at
 /// Start, then stops checking.

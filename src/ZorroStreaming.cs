@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Rendering;
 /// <summary>
 /// Has no fields and no methods.
 /// </summary>

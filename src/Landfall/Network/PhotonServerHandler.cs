@@ -4,8 +4,6 @@ using Photon.Include;
 using UEvent = UnityEngine.Event;
 using TABGPhoton.Common;
 using UnityEngine.SceneManagement;
-using Landfall.TABG.UI;
-using Landfall.TABG.UI.Safeguard;
 using System;
 using System.Collections.Generic;
 using System.IO;

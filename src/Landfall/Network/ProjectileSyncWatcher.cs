@@ -4,7 +4,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
 
-using Landfall.TABG.UI;
 
 namespace Landfall.Network
 {

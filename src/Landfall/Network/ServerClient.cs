@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Sirenix.Serialization;
 using UnityEngine.Events;
 using ExitGames.Client.Photon;
 using Ext = ExitGames.Client.Photon.LoadBalancing;

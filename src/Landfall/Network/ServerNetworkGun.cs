@@ -1,4 +1,3 @@
-using SCPE;
 using UnityEngine;
 
 
