@@ -172,7 +172,7 @@ public class Gun : TABGWeapon
         GM_SpawnWeaponAction.instance?.spawnGunAction?.Invoke(gameObject);
         if (m_holdableObject.m_player && bullets == 0 && m_ammoType)
         {
-            Reload(m_holdableObject.m_player);
+            StartCoroutine(Reload(m_holdableObject.m_player));
         }
 
         // Primes the fire counters so that a loaded gun can fire once another 0.2 scaled seconds

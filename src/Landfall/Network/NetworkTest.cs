@@ -19,12 +19,16 @@ namespace Landfall.Network
         // Start is called before the first frame update
         void Start()
         {
-        
+            // The peer connects where the match client connects, with this component as its listener.
+            m_Peer = new PhotonPeer(this, ConnectionProtocol.Udp);
+            m_Peer.Connect(PhotonServerConnector.Client.MasterServerAddress, PhotonServerConnector.Client.AppId);
         }
 
         // Update is called once per frame
         void Update()
         {
+            m_Peer.Service();
+
             if (Input.GetKeyDown(KeyCode.Alpha2))
             {
                 ChangeGroup(2);
@@ -78,8 +82,7 @@ namespace Landfall.Network
             if (oldgroup != null) { param[(byte)127 + 112] = oldgroup; }
             if (m_Groups != null) { param[(byte)127 + 111] = m_Groups; }
 
-            // m_Peer is never assigned in this class, so ChangeGroup needs it set before a key is
-            // pressed.
+            // m_Peer is connected in Start; the change is sent at its next Service in Update.
             m_Peer.OpCustom((byte)OperationCode.ChangeGroup, param, true); // this is an immediate operation and will change group memberships directly, so don't switch our current group
         }
         void SpawnPlayer()

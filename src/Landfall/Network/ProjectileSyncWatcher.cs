@@ -30,7 +30,8 @@ namespace Landfall.Network
 
         public int WatcherIndex { get; private set; }
         /// <summary>
-        /// Static, so all watchers share the one handler fetched by the first InitReferences.
+        /// Static, so all watchers share one handler; Init fetches the current one, InitReferences
+        /// only when none is set.
         /// </summary>
         static PhotonServerHandler m_ServerHandler;
 
@@ -40,8 +41,7 @@ namespace Landfall.Network
         private void Start()
         {
             // A Curse component means the watcher derives its index from the owning player; this
-            // runs before InitReferences, so it relies on m_ServerHandler already being set by an
-            // earlier watcher.
+            // runs before InitReferences, which is fine because Init fetches the handler itself.
             if (GetComponent<Curse>())
             {
                 InitWithBlessing();
@@ -105,6 +105,7 @@ namespace Landfall.Network
             WatcherIndex = index;
             m_HasControl = control;
 
+            m_ServerHandler = PhotonServerHandler.instance;
             m_ServerHandler.AddSyncWatcher(this);
 
             m_Inited = true;

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Whether a boss fight is on: players then wait to be set up by the fight, and terrain streaming
+/// turns every cell off. Cleared when the engine host resets.
+/// </summary>
+public static class BossFightHandler
+{
+	public static bool IN_BOSS_FIGHT;
+
+	static BossFightHandler()
+	{
+		EngineHost.OnReset += () => IN_BOSS_FIGHT = false;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// The buy menu; while it is open IsOpen holds the input (Player.IsInterface). Cleared when the
+/// engine host resets.
+/// </summary>
+public class CA_BuyMenu : MonoBehaviour
+{
+	public static bool IsOpen;
+
+	static CA_BuyMenu()
+	{
+		EngineHost.OnReset += () => IsOpen = false;
+	}
+}

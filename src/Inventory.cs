@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A player's items: stacks counted by item index, the equipment worn or held in each slot, and
+/// the ammo count the inventory keeps for each weapon slot.
+/// </summary>
+public class Inventory
+{
+	/// <summary>
+	/// Item index of a soul, the currency altars take.
+	/// </summary>
+	public const int SoulItemIndex = 999;
+
+	private Player m_owner;
+
+	private readonly Dictionary<int, int> m_items = new Dictionary<int, int>();
+
+	private readonly Dictionary<Pickup.EquipSlots, Pickup> m_equipment = new Dictionary<Pickup.EquipSlots, Pickup>();
+
+	private readonly Dictionary<Pickup.EquipSlots, int> m_weaponAmmo = new Dictionary<Pickup.EquipSlots, int>();
+
+	/// <summary>
+	/// Only remembers the owner: depending on the play mode this runs before or after
+	/// Player.Initialize, so the owner's cached references may not be set yet.
+	/// </summary>
+	public void Initialize(Player owner)
+	{
+		m_owner = owner;
+	}
+
+	public int HowManyExistsInInventoryOfType(int itemIndex)
+	{
+		int count;
+		m_items.TryGetValue(itemIndex, out count);
+		return count;
+	}
+
+	public void AddItem(int itemIndex, int count)
+	{
+		if (count <= 0)
+		{
+			return;
+		}
+		m_items[itemIndex] = HowManyExistsInInventoryOfType(itemIndex) + count;
+	}
+
+	/// <summary>
+	/// Removes up to count items and returns how many were really removed.
+	/// </summary>
+	public int RemoveItem(int itemIndex, int count)
+	{
+		int held = HowManyExistsInInventoryOfType(itemIndex);
+		int removed = Mathf.Clamp(count, 0, held);
+		if (held - removed > 0)
+		{
+			m_items[itemIndex] = held - removed;
+		}
+		else
+		{
+			m_items.Remove(itemIndex);
+		}
+		return removed;
+	}
+
+	public int GetCountOfSoulsInInventory()
+	{
+		return HowManyExistsInInventoryOfType(SoulItemIndex);
+	}
+
+	public int GetWeaponAmmo(Pickup.EquipSlots slot)
+	{
+		int ammo;
+		m_weaponAmmo.TryGetValue(slot, out ammo);
+		return ammo;
+	}
+
+	public void SetWeaponAmmo(Pickup.EquipSlots slot, int ammo)
+	{
+		m_weaponAmmo[slot] = ammo;
+	}
+
+	/// <summary>
+	/// Puts a pickup into an equipment slot; null empties the slot.
+	/// </summary>
+	public void SetEquipmentInSlot(Pickup.EquipSlots slot, Pickup pickup)
+	{
+		if (pickup == null)
+		{
+			m_equipment.Remove(slot);
+			return;
+		}
+		m_equipment[slot] = pickup;
+	}
+
+	/// <summary>
+	/// The pickup in the slot, or null when the slot is empty or its object was destroyed.
+	/// </summary>
+	public Pickup GetEquipmentInSlot(Pickup.EquipSlots slot)
+	{
+		Pickup pickup;
+		if (m_equipment.TryGetValue(slot, out pickup) && pickup != null)
+		{
+			return pickup;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The GameObject of the pickup in the slot, or null.
+	/// </summary>
+	public GameObject GetEquipmentPickup(Pickup.EquipSlots slot)
+	{
+		Pickup pickup = GetEquipmentInSlot(slot);
+		if (pickup == null)
+		{
+			return null;
+		}
+		return pickup.gameObject;
+	}
+
+	/// <summary>
+	/// Takes every attachment off the weapon in the slot: each attachment that is an item goes back
+	/// into the inventory, and the attachment objects are removed from the weapon and destroyed.
+	/// The weapon itself stays in the slot.
+	/// </summary>
+	public void RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots slot)
+	{
+		GameObject weapon = GetEquipmentPickup(slot);
+		if (weapon == null)
+		{
+			return;
+		}
+		foreach (WeaponAttatchment attachment in weapon.GetComponentsInChildren<WeaponAttatchment>(true))
+		{
+			if (attachment.gameObject == weapon)
+			{
+				continue;
+			}
+			Pickup attachmentPickup = attachment.GetComponent<Pickup>();
+			if (attachmentPickup != null)
+			{
+				AddItem(attachmentPickup.m_itemIndex, Mathf.Max(1, attachmentPickup.m_quanitity));
+			}
+			// Unparented first, so the weapon no longer finds it before the destroy takes effect.
+			attachment.transform.SetParent(null);
+			Object.Destroy(attachment.gameObject);
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace Landfall.Network
+{
+	/// <summary>
+	/// The map; while the minimap holds the input isMiniMap is true (Player.IsInterface). Cleared
+	/// when the engine host resets.
+	/// </summary>
+	public class MapHandler : MonoBehaviour
+	{
+		public static bool isMiniMap;
+
+		static MapHandler()
+		{
+			EngineHost.OnReset += () => isMiniMap = false;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Melee hit values of a body part.
+/// </summary>
+public class MeleeWeapon : MonoBehaviour
+{
+	public float damageOnHit;
+
+	public float forceOnHit;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A raycast-based trail of a projectile; the gun sets the layers it hits.
+/// </summary>
+public class RaycastTrail : MonoBehaviour
+{
+	public LayerMask mask;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the shell ParticleSystem of a gun.
+/// </summary>
+public class ShellParticle : MonoBehaviour
+{
+}
