@@ -33,10 +33,9 @@ public class GoToGround : MonoBehaviour
 			}
 		}
 
-		// No hit: lands 10 below the original spot, since it rose by upAmount first, 500 by
-		// default.
+		// No hit: lands 10 below the original spot, taking back the rise first.
 		if (dist == 0) {
-			transform.position -= Vector3.up * 10f;
+			transform.position -= Vector3.up * (upAmount + 10f);
 			return;
 		}
 
