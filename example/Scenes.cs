@@ -26,6 +26,7 @@ public static class Scenes
 
 	private static void BuildMenu()
 	{
+		new GameObject("Notifications").AddComponent<NotificationHandler>();
 		GameObject canvas = new GameObject("Canvas");
 		canvas.SetActive(false);
 		GameObject selector = SceneData.Child(canvas, "GameModeSelector");
