@@ -380,7 +380,7 @@ public class MenuTests : IDisposable
 		m_Menu.SearchForFriends(found => friends = found);
 		Assert.Empty(friends);
 		m_Menu.InviteFriendToGame(new CSteamID(5));
-		Assert.Contains("Inviting 5 to lobby " + SteamStandIn.DefaultSteamId, Debug.Messages);
+		Assert.Contains("Inviting 5 to lobby " + SteamStandIn.DefaultSteamId + ": False", Debug.Messages);
 		m_Server.Rooms.Add(new StandInRoom("named", Props(GameMode.Test)));
 		m_Menu.ForceJoinRoom("named");
 		Until(() => Scene == "TABG_CS");

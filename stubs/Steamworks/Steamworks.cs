@@ -179,11 +179,46 @@ namespace Steamworks
 		}
 	}
 
+	public enum EFriendFlags
+	{
+		k_EFriendFlagImmediate = 4
+	}
+
+	public struct FriendGameInfo_t
+	{
+	}
+
+	// The local user has no friends online, so the friend list is empty and nobody plays a game.
 	public static class SteamFriends
 	{
 		public static string GetPersonaName()
 		{
 			return SteamStandIn.PersonaName;
+		}
+
+		public static int GetFriendCount(EFriendFlags iFriendFlags)
+		{
+			return 0;
+		}
+
+		public static CSteamID GetFriendByIndex(int iFriend, EFriendFlags iFriendFlags)
+		{
+			throw new ArgumentOutOfRangeException(nameof(iFriend));
+		}
+
+		public static bool GetFriendGamePlayed(CSteamID steamIDFriend, out FriendGameInfo_t pFriendGameInfo)
+		{
+			pFriendGameInfo = new FriendGameInfo_t();
+			return false;
+		}
+	}
+
+	public static class SteamMatchmaking
+	{
+		// Only friends can be invited, and the local user has none online.
+		public static bool InviteUserToLobby(CSteamID steamIDLobby, CSteamID steamIDInvitee)
+		{
+			return false;
 		}
 	}
 

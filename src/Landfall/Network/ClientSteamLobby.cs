@@ -210,20 +210,27 @@ namespace Landfall.Network
 			}
 		}
 
-		/// <summary>
-		/// The Steam stand-in has no friends online, so an invite reaches nobody.
-		/// </summary>
 		public void InviteFriend(Steamworks.CSteamID friend)
 		{
-			Debug.Log("Inviting " + friend + " to lobby " + m_Lobby);
+			Debug.Log("Inviting " + friend + " to lobby " + m_Lobby + ": " + Steamworks.SteamMatchmaking.InviteUserToLobby(m_Lobby, friend));
 		}
 
 		/// <summary>
-		/// The Steam stand-in has no friends online: the list is empty.
+		/// The friends who are in a game.
 		/// </summary>
 		public void GetFriendsPlayingTABG(Action<List<Steamworks.CSteamID>> onFound)
 		{
-			onFound(new List<Steamworks.CSteamID>());
+			List<Steamworks.CSteamID> found = new List<Steamworks.CSteamID>();
+			int count = Steamworks.SteamFriends.GetFriendCount(Steamworks.EFriendFlags.k_EFriendFlagImmediate);
+			for (int i = 0; i < count; i++)
+			{
+				Steamworks.CSteamID friend = Steamworks.SteamFriends.GetFriendByIndex(i, Steamworks.EFriendFlags.k_EFriendFlagImmediate);
+				if (Steamworks.SteamFriends.GetFriendGamePlayed(friend, out Steamworks.FriendGameInfo_t game))
+				{
+					found.Add(friend);
+				}
+			}
+			onFound(found);
 		}
 
 		/// <summary>
