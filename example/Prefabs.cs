@@ -104,6 +104,7 @@ public static class Prefabs
 		player.AddComponent<WobbleShake>();
 		player.AddComponent<PlayerKnockback>();
 		player.AddComponent<NetworkPlayer>();
+		player.AddComponent<Landfall.TABG.PlayerMaterialSwapper>();
 
 		GameObject yaw = SceneData.Child(player, "Rotation", new Vector3(0f, 1.6f, 0f));
 		yaw.AddComponent<RotateByMouseInput>();
@@ -146,6 +147,7 @@ public static class Prefabs
 	private static GameObject BodyPart(GameObject model, string name, Vector3 position, Vector3 size)
 	{
 		GameObject part = SceneData.Box(model, name, position, size, false);
+		part.AddComponent<MeshRenderer>();
 		Rigidbody body = part.AddComponent<Rigidbody>();
 		body.useGravity = false;
 		return part;

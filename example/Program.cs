@@ -11,8 +11,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The start: does the engine's part. It starts the stand-in server, loads the menu, presses start
-/// and a game mode, lets the match scene load, has the server spawn the local player, then fires,
-/// reloads and takes a hit, printing what the game logs.
+/// and a game mode, lets the match scene load, has the server spawn the local player and a remote
+/// player whose shot is replayed, then fires, reloads and takes a hit, printing what the game logs.
 /// </summary>
 public static class Program
 {
@@ -56,6 +56,17 @@ public static class Program
 		EngineHost.RunFrames(3);
 		Player player = Player.localPlayer;
 		Console.WriteLine("Spawned: " + player.name + " at " + player.transform.position);
+
+		server.SendEvent((byte)PhotonEventCode.PlayerJoined, Packet((byte)1, (byte)1, "Remote", 0));
+		server.SendEvent((byte)PhotonEventCode.PlayerDied, Packet((byte)1));
+		server.SendEvent((byte)PhotonEventCode.PlayerRespawn, Packet((byte)1, (byte)1, (byte)1, 100f, new Vector3(5f, 0f, 0f), 0f, (byte)0));
+		server.SendEvent((byte)PhotonEventCode.PlayerEnteredChunk, Packet((byte)1, (byte)0, Prefabs.GunItem, 100f, false, false, 0, Prefabs.GunItem, -1, -1, 0, (byte)0, -1, 0, 0, (byte)0));
+		EngineHost.RunFor(0.5f);
+		Player remote = Array.Find(UnityEngine.Object.FindObjectsOfType<Player>(), other => other != player);
+		Console.WriteLine("Remote player joined and spawned: " + remote.name + " at " + remote.transform.position + ", holding " + remote.GetComponentInChildren<Gun>().name);
+		server.SendEvent((byte)PhotonEventCode.PlayerFire, Packet((byte)1, (byte)(FiringMode.Fire | FiringMode.ContainsDirection), 0, new Vector3(5f, 1.5f, 1f), 0f, 0f, 0f, 1f));
+		EngineHost.RunFrame(1f / 60f);
+		Console.WriteLine("Remote shot replayed: projectile at " + UnityEngine.Object.FindObjectOfType<ProjectileHit>().transform.position);
 
 		server.SendEvent((byte)PhotonEventCode.PlayerLootRecieved, Payload(w =>
 		{
@@ -125,6 +136,34 @@ public static class Program
 			write(writer);
 		}
 		return new Dictionary<byte, object> { { 17, stream.ToArray() } };
+	}
+
+	/// <summary>
+	/// An event's parameters with the values written in order as the server writes them: each
+	/// number, flag and string in its own binary form, a vector as three floats, an array flattened.
+	/// </summary>
+	public static Dictionary<byte, object> Packet(params object[] values)
+	{
+		return Payload(writer => Write(writer, values));
+	}
+
+	private static void Write(BinaryWriter writer, object[] values)
+	{
+		foreach (dynamic value in values)
+		{
+			if (value is Vector3 vector)
+			{
+				Write(writer, new object[] { vector.x, vector.y, vector.z });
+			}
+			else if (value is object[] array)
+			{
+				Write(writer, array);
+			}
+			else if (value != null)
+			{
+				writer.Write(value);
+			}
+		}
 	}
 
 	private static int CountRequests(StandInServer server, int from, byte subOperation)

@@ -90,7 +90,7 @@ namespace GameServerStandIn
 			}
 		}
 
-		// Every custom-operation request other than init (202) and projectile sync (207), in arrival order.
+		// Every custom-operation request other than init (202), in arrival order; projectile sync (207) is also relayed.
 		public List<(string UserId, byte SubOperation, byte[] Payload)> Requests { get; private set; }
 
 		// Every init request (202), parsed, in arrival order.
@@ -333,6 +333,7 @@ namespace GameServerStandIn
 					AnswerInit(client, payload);
 					break;
 				case PROJECTILE_SYNC_REQUEST:
+					Requests.Add((client.UserId, subOperation, payload));
 					if (client.Room != null)
 					{
 						Dictionary<byte, object> relayed = new Dictionary<byte, object>();

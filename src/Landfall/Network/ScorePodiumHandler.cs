@@ -42,8 +42,9 @@ namespace Landfall.Network
 
                 player = players[i];
 
-                podium.GetComponentInChildren<TextMeshPro>().text = player.PlayerName.ToUpper();
+                // Shown first: an inactive podium hides its name text from GetComponentInChildren.
                 podium.SetActive(true);
+                podium.GetComponentInChildren<TextMeshPro>().text = player.PlayerName.ToUpper();
 
                 SpawnPodiumPlayer(m_ServerHandler, players[i], podium.transform.position, podium.transform.rotation);
             }
