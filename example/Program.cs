@@ -27,6 +27,8 @@ public static class Program
 		Console.WriteLine("Menu: " + regionText.text);
 		RunUntil(() => PhotonServerConnector.Client.State == ExitGames.Client.Photon.LoadBalancing.ClientState.JoinedLobby, 5f);
 		Console.WriteLine("Menu: " + regionText.text);
+		EngineHost.RunFrame(1f / 60f);
+		Console.WriteLine("Menu: " + regionText.text);
 
 		Console.WriteLine("Pressing START, then the game mode that starts the battle royale");
 		SceneData.Get<Button>(connector, "m_StartButton").onClick.Invoke();

@@ -120,6 +120,8 @@ public class MenuTests : IDisposable
 
 		Until(InLobby);
 		Assert.True(Get<bool>("m_Connected"));
+		Assert.Equal("CONNECTED TO REGION", region.text);
+		EngineHost.RunFrame(0.02f);
 		Assert.Equal("7 PLAYERS LOOKING FOR GAMES", region.text);
 		Assert.Equal("Tester", PlayerName);
 		ClientSteamLobby lobby = Lobby;

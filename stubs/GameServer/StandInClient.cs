@@ -23,6 +23,8 @@ namespace GameServerStandIn
 		// Set when the client authenticates (its own id, or one the server made up).
 		public string UserId { get; internal set; }
 
+		internal bool StatsDue;
+
 		public bool InLobby { get; internal set; }
 
 		// The room the client is in, or null.

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: a plain stand-in, run in-process by the host (example/tests). It is not the game's
-// server rebuilt: it keeps the connected clients, a lobby (the players-online count is sent as AppStats on lobby join)
+// server rebuilt: it keeps the connected clients, a lobby (the players-online count is sent as AppStats after lobby join)
 // and rooms with custom properties (create, join by name, join a random room whose properties match), answers the init
 // request (custom operation 212, sub-operation 202) with the init event, relays the projectile-sync request (207) to the
 // room, records every other request, and lets the host send events to the clients or drop them. Every PhotonPeer.Connect
@@ -155,6 +155,18 @@ namespace GameServerStandIn
 			m_Clients.Remove(client);
 		}
 
+		// The statistics reach a client that joined the lobby at its next service, not with the join's answer.
+		internal void SendDueStats(StandInClient client)
+		{
+			if (client.StatsDue)
+			{
+				client.StatsDue = false;
+				Dictionary<byte, object> stats = new Dictionary<byte, object>();
+				stats[ParameterCode.MasterPeerCount] = PlayersOnline;
+				SendEvent(client, EventCode.AppStats, stats);
+			}
+		}
+
 		internal void Receive(StandInClient client, byte operationCode, Dictionary<byte, object> parameters)
 		{
 			switch (operationCode)
@@ -165,9 +177,7 @@ namespace GameServerStandIn
 				case OperationCode.JoinLobby:
 					client.InLobby = true;
 					Respond(client, operationCode, ErrorCode.Ok, null, new Dictionary<byte, object>());
-					Dictionary<byte, object> stats = new Dictionary<byte, object>();
-					stats[ParameterCode.MasterPeerCount] = PlayersOnline;
-					SendEvent(client, EventCode.AppStats, stats);
+					client.StatsDue = true;
 					break;
 				case OperationCode.JoinRandomGame:
 					JoinRandomRoom(client, parameters);

@@ -142,6 +142,7 @@ namespace ExitGames.Client.Photon
 		// Sends the queued operations to the server, then delivers everything received so far to the listener.
 		public virtual void Service()
 		{
+			m_Connection?.Server.SendDueStats(m_Connection);
 			while (m_Outgoing.Count > 0 && m_Connection != null)
 			{
 				KeyValuePair<byte, Dictionary<byte, object>> op = m_Outgoing.Dequeue();
