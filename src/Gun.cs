@@ -1008,10 +1008,10 @@ public class Gun : TABGWeapon
             return -1;
         }
 
-        // Gives the gun a small upward kick on every mode change.
-        rig.AddForce(Vector3.up * 2, ForceMode.VelocityChange);
+        // Gives the gun a small upward kick on every mode change, not again on the re-check.
         if(changeByForce)
         {
+            rig.AddForce(Vector3.up * 2, ForceMode.VelocityChange);
             currentFireMode--;
         }
 

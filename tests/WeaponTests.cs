@@ -169,6 +169,7 @@ public class WeaponTests
 		Assert.Equal(1, gun.ChangeFireMode());
 		Assert.Equal(new Vector3(0f, 2f, 0f), gun.rig.velocity);
 		Assert.Equal(1, gun.ChangeFireMode());
+		Assert.Equal(new Vector3(0f, 4f, 0f), gun.rig.velocity);
 		gun.hasBurst = false;
 		Assert.Equal(-1, gun.ChangeFireMode());
 	}
