@@ -122,14 +122,17 @@ public class MatchTests
 		Equal(H.LocalPlayer.PlayerHip, Get<Transform>(st, "m_camera"));
 		Join(1, 1);
 		Die(1);
+		Join(2, C.GroupIndex);
+		Die(2);
 		int n = 0;
 		Set(H, "m_OnPlayersUpdatedAction", (Action)(() => n++));
-		Send(E.PlayerRespawn, B2, Re(1, 5f, 3), Re(1, 5f, 3));
+		Send(E.PlayerRespawn, B3, Re(1, 5f, 3), Re(1, 9f, 3), Re(2, 7f));
 		var r = Find(1);
 		Equal((1, 1, 3), (n, Alive.Count(x => x == r), (int)r.CurseMask));
 		var rp = Body(1);
 		False(rp.isFriendly || rp.GetComponent<HasControl>().hasControl || !rp.gameObject.activeSelf);
-		Equal((EnemyMaterial, true), (In<Renderer>(rp).sharedMaterial, In<Gear>(rp) != null));
+		Equal((EnemyMaterial, true, 5f), (In<Renderer>(rp).sharedMaterial, In<Gear>(rp) != null, rp.transform.position.x));
+		True(Body(2).isFriendly && In<Renderer>(Body(2)).sharedMaterial != EnemyMaterial);
 	}
 
 	[Fact]
@@ -169,6 +172,11 @@ public class MatchTests
 			DestroyImmediate(car.CarReference.gameObject);
 		}
 		Equal((new Vector2(1f, 2f), 13f), (r.PlayerRotation, r.PlayerPosition.x));
+		DestroyImmediate(r.PlayerObject);
+		float y = 0f;
+		Set(H, "m_OnPlayerSpawnedAction", (Action<PC>)(x => y = x.PlayerObject.transform.position.y));
+		Send(E.PlayerUpdate, B1, Full(1, p, 0), B0);
+		Equal(p.y - 0.9387f, y, 4);
 	}
 	static object[] P(byte i, int gear) => new object[] { i, B0, GunItem, 50f, true, true, gear, gear == 1 ? 9 : null, GunItem, -1, -1, 0, B0 };
 
@@ -285,6 +293,8 @@ public class MatchTests
 		w.DoStuffWithFloatAction += v => got.Add(v);
 		w.DoStuffWithVector3Action += v => got.Add(v);
 		w.DoStuffWithRigAndVector3Action += (rig, v) => got.Add(rig);
+		Get<UnityEngine.Events.UnityEvent>(w, "ActionEvent").AddListener(() => got.Add(w));
+		w.DoStuff(true);
 		var hip = In<Hip>(Body(1)).GetComponent<Rigidbody>();
 		w.CallDoStuffWithBool(true);
 		w.CallDoStuffWithInt(5);
@@ -295,7 +305,7 @@ public class MatchTests
 		w.CallDoStuffWithRigAndVector3(hip, V.up);
 		H.LocalPlayer.UpdateIndex(9);
 		F(2);
-		Equal(new object[] { 2.5f, true, 5, 1.5f, V.one, hip, true, 5, 1.5f, V.one, hip }, got);
+		Equal(new object[] { 2.5f, w, true, 5, 1.5f, V.one, hip, true, 5, 1.5f, V.one, hip }, got);
 		Equal(new[] { 2, 5, 5, 13, 25, 3, 15 }, Sent(207).Select(x => x.Length - 11));
 		Destroy(w.gameObject);
 		F(2);
