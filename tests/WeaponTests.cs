@@ -123,7 +123,9 @@ public class WeaponTests
 		Assert.Equal(29, gun.bullets);
 		Assert.Equal(29, Slot);
 		Assert.Equal((1, 1), (events, actions));
-		Fire(gun, ads: true);
+		gun.counter = 1f;
+		Input.HoldKey(KeyCode.Mouse1);
+		World.Press(KeyCode.Mouse0);
 		Assert.Equal(0f, Spread(m_shots[1]));
 		gun.isDualWeilding = true;
 		Fire(gun);
@@ -209,18 +211,19 @@ public class WeaponTests
 		InventoryUI.StopDragging();
 		EngineHost.RunFor(0.3f);
 		Assert.Equal((17, 45), (gun.bullets, Ammo));
-		gun.ReloadGun(3);
+		Assert.Equal(0, gun.ReloadGun(3));
 		EngineHost.RunFor(0.3f);
 		Assert.Equal((20, 42), (gun.bullets, Ammo));
 
+		gun.bullets = 25;
 		gun.ReturnBulletsInMag(Pickup.EquipSlots.WeaponSlot01, m_player.m_inventory);
 		Assert.Equal((0, 62, 0), (gun.bullets, Ammo, Slot));
 		gun.bullets = 29;
+		m_player.stats.magSizeMultiplier = 1.25f;
 		MethodInfo add = typeof(Gun).GetMethod("AddBulletToCurrentMag", BindingFlags.NonPublic | BindingFlags.Instance);
 		add.Invoke(gun, null);
 		add.Invoke(gun, null);
 		Assert.Equal(30, gun.bullets);
-		m_player.stats.magSizeMultiplier = 1.25f;
 		gun.ReloadGun();
 		EngineHost.RunFor(0.3f);
 		Assert.Equal(37, gun.bullets);
