@@ -62,7 +62,7 @@ public class MenuTests : IDisposable
 			object v = t.GetField(n, statics).GetValue(null);
 			v.GetType().GetMethod("Clear").Invoke(v, null);
 		}
-		foreach (string n in "SHOWED_TEST PlayerIndex GroupIndex Client MenuError".Split())
+		foreach (string n in "SHOWED_TEST PlayerIndex GroupIndex Client MenuError IsNetworkMatch".Split())
 		{
 			t.GetProperty(n).SetValue(null, null);
 		}
@@ -98,7 +98,7 @@ public class MenuTests : IDisposable
 		Lobby.Refresh();
 	}
 
-	private static Hashtable Props(GameMode mode) => new Hashtable { { TABGKeys.GAMEMODE_KEY, (byte)mode }, { TABGKeys.MATCHMODE_KEY, (byte)MatchMode.SQUAD } };
+	private static Hashtable Props(GameMode mode, MatchMode match = MatchMode.SQUAD) => new Hashtable { { TABGKeys.GAMEMODE_KEY, (byte)mode }, { TABGKeys.MATCHMODE_KEY, (byte)match } };
 
 	[Fact]
 	public void MenuStartConnectsAndReattachesTheLobby()
@@ -137,11 +137,13 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void SteamOffShowsItsMessageAndQuitsOnOk()
 	{
-		Menu(() => SteamStandIn.Initialized = false, false);
-		EngineHost.RunFrames(3);
+		Menu(() => { SteamStandIn.Initialized = false; LastRoom = "x"; }, false);
+		NotificationHandler.Instance.Answer(true);
+		EngineHost.RunFor(9.9f);
+		Assert.Equal(1, Box.QueuedCount);
+		EngineHost.RunFor(0.2f);
 		Assert.Equal("Robin", PlayerName);
-		Assert.Equal(STEAM_UNINITIALIZED, Box.CurrentMessage);
-		Box.Close();
+		Assert.Equal(new[] { STEAM_UNINITIALIZED, TEST_VERSION, REJOIN_FAILED }, Drain());
 		Assert.True(Application.QuitRequested);
 	}
 
@@ -207,6 +209,7 @@ public class MenuTests : IDisposable
 		Menu(() =>
 		{
 			m_Server.Rooms.Add(new StandInRoom("brawl", Props(GameMode.Brawl)));
+			m_Server.Rooms.Add(new StandInRoom("solo", Props(GameMode.BattleRoyale, MatchMode.SOLO)));
 			m_Server.Rooms.Add(new StandInRoom("royale", Props(GameMode.BattleRoyale)));
 		}, false);
 		m_Menu.StartGame();
@@ -217,7 +220,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(1, m_Menu.GetComponentInChildren<CodeAnimationTABG>().PlayCount);
 		Assert.Equal("royale", Client.CurrentRoom.Name);
 		Until(() => Index == 1);
-		Assert.Equal(2, m_Server.Rooms.Count);
+		Assert.Equal(3, m_Server.Rooms.Count);
 	}
 
 	[Fact]
@@ -229,15 +232,27 @@ public class MenuTests : IDisposable
 		StandInInitRequest init = m_Server.InitRequests.Single();
 		Assert.Equal(("Player", SteamStandIn.DefaultSteamId.ToString(), "RIP", SteamStandIn.DefaultSteamId, true, (byte)1, 0, false), (init.PlayerName, init.UserId, init.GraveStoneText, init.LoginKey, init.IsMaster, init.MemberCount, init.Gear.Length, init.Rejoining));
 		Assert.Equal(m_Server.Rooms[0].Properties, Props(GameMode.BattleRoyale));
-		EngineHost.RunFor(11f);
-		Assert.DoesNotContain("Error: Time Out", Debug.Messages);
+		EngineHost.RunFrames(2);
 		Assert.Equal(m_Server.Rooms[0].Name, LastRoom);
+		Reload();
+		Until(InLobby);
+		m_Server.Rooms.Add(new StandInRoom("odd", Props((GameMode)9)));
+		m_Menu.ForceJoinRoom("odd");
+		EngineHost.RunFor(11f);
+		Assert.Equal(2, m_Server.InitRequests.Count);
+		Assert.DoesNotContain("Error: Time Out", Debug.Messages);
 	}
 
 	[Fact]
 	public void InitEventsForOthersAreIgnoredAndAContainerIsOpened()
 	{
-		Menu();
+		Menu(() =>
+		{
+			Hashtable map = Props(GameMode.Brawl);
+			map[TABGKeys.MAP_KEY] = (byte)1;
+			m_Server.Rooms.Add(new StandInRoom("map", map));
+		});
+		BrawlSceneDatabase.Instance.Scenes.Add("Arena");
 		Mode("Brawl");
 		Until(() => Client.CurrentRoom != null);
 		string me = Client.UserId;
@@ -248,7 +263,7 @@ public class MenuTests : IDisposable
 		other[15] = me;
 		m_Server.SendEvent(1, other);
 		m_Server.SendEvent(1, Program.Payload(w => { w.Write(new byte[] { 1, 0, 4, 3 }); w.Write(""); w.Write(me); }));
-		Until(() => Scene == "Brawl");
+		Until(() => Scene == "Arena");
 		Assert.Equal((4, 3), (PlayerIndex, GroupIndex));
 	}
 
@@ -310,9 +325,11 @@ public class MenuTests : IDisposable
 		Click("LeaveGroupButton");
 		Mode("Bomb");
 		Assert.True(Get<bool>("m_WaitingForGame"));
+		Lobby.ReadyUp(true);
 		StandInServer.Stop();
 		EngineHost.RunFrames(2);
 		Assert.False(Get<bool>("m_WaitingForGame"));
+		Assert.DoesNotContain("(READY)", LobbyText);
 		m_Menu.CreateRoom();
 		List<string> shown = Drain();
 		Assert.Equal(new[] { TEST_VERSION, REJOIN_FAILED, "Error Joining Server..." }, shown.Take(3));
