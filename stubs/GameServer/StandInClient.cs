@@ -6,19 +6,15 @@ namespace GameServerStandIn
 {
 	public class StandInClient
 	{
-		internal StandInClient(StandInServer server, PhotonPeer peer, string appId)
+		internal StandInClient(StandInServer server, PhotonPeer peer)
 		{
 			Server = server;
 			Peer = peer;
-			AppId = appId;
 		}
 
 		internal StandInServer Server { get; private set; }
 
 		internal PhotonPeer Peer { get; private set; }
-
-		// The application name given to PhotonPeer.Connect.
-		public string AppId { get; private set; }
 
 		// Set when the client authenticates (its own id, or one the server made up).
 		public string UserId { get; internal set; }

@@ -129,21 +129,9 @@ namespace GameServerStandIn
 			}
 		}
 
-		// Drops the client(s) with this user id; each sees StatusCode.DisconnectByServer.
-		public void Disconnect(string userId)
+		internal StandInClient Accept(PhotonPeer peer)
 		{
-			foreach (StandInClient client in m_Clients.ToArray())
-			{
-				if (client.UserId == userId)
-				{
-					Drop(client, StatusCode.DisconnectByServer);
-				}
-			}
-		}
-
-		internal StandInClient Accept(PhotonPeer peer, string appId)
-		{
-			StandInClient client = new StandInClient(this, peer, appId);
+			StandInClient client = new StandInClient(this, peer);
 			m_Clients.Add(client);
 			return client;
 		}

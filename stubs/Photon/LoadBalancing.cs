@@ -78,7 +78,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
 	public class Room
 	{
-		internal Room(string name, Hashtable gameProperties, int playerCount)
+		internal Room(string name, Hashtable gameProperties)
 		{
 			Name = name;
 			CustomProperties = new Hashtable();
@@ -89,22 +89,12 @@ namespace ExitGames.Client.Photon.LoadBalancing
 					CustomProperties[pair.Key] = pair.Value;
 				}
 			}
-			if (gameProperties.ContainsKey(GamePropertyKey.MaxPlayers))
-			{
-				MaxPlayers = (byte)gameProperties[GamePropertyKey.MaxPlayers];
-			}
-			PlayerCount = (byte)playerCount;
 		}
 
 		public string Name { get; private set; }
 
 		// The custom (string-keyed) room properties; a missing key reads as null.
 		public Hashtable CustomProperties { get; private set; }
-
-		public byte PlayerCount { get; internal set; }
-
-		// 0: no limit.
-		public byte MaxPlayers { get; private set; }
 	}
 
 	public class LoadBalancingClient : IPhotonPeerListener
@@ -249,8 +239,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
 				case OperationCode.CreateGame:
 					if (ok)
 					{
-						int[] actors = (int[])operationResponse.Parameters[ParameterCode.ActorList];
-						CurrentRoom = new Room((string)operationResponse.Parameters[ParameterCode.RoomName], (Hashtable)operationResponse.Parameters[ParameterCode.GameProperties], actors.Length);
+						CurrentRoom = new Room((string)operationResponse.Parameters[ParameterCode.RoomName], (Hashtable)operationResponse.Parameters[ParameterCode.GameProperties]);
 						State = ClientState.Joined;
 					}
 					else
@@ -286,19 +275,9 @@ namespace ExitGames.Client.Photon.LoadBalancing
 			}
 		}
 
-		// Join and leave events keep CurrentRoom.PlayerCount.
+		// The client keeps no state from events; subclasses read them.
 		public virtual void OnEvent(EventData photonEvent)
 		{
-			switch (photonEvent.Code)
-			{
-				case EventCode.Join:
-				case EventCode.Leave:
-					if (CurrentRoom != null && photonEvent.Parameters.ContainsKey(ParameterCode.ActorList))
-					{
-						CurrentRoom.PlayerCount = (byte)((int[])photonEvent.Parameters[ParameterCode.ActorList]).Length;
-					}
-					break;
-			}
 		}
 	}
 }

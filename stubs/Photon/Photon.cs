@@ -115,7 +115,7 @@ namespace ExitGames.Client.Photon
 				EnqueueStatus(StatusCode.Disconnect);
 				return true;
 			}
-			m_Connection = server.Accept(this, applicationName);
+			m_Connection = server.Accept(this);
 			PeerState = PeerStateValue.Connected;
 			EnqueueStatus(StatusCode.Connect);
 			return true;

@@ -36,10 +36,6 @@ namespace TMPro
 		{
 			[SerializeField] private string m_Text;
 
-			public OptionData()
-			{
-			}
-
 			public OptionData(string text)
 			{
 				m_Text = text;
@@ -48,7 +44,6 @@ namespace TMPro
 			public string text
 			{
 				get { return m_Text; }
-				set { m_Text = value; }
 			}
 		}
 
@@ -58,7 +53,6 @@ namespace TMPro
 		}
 
 		[SerializeField] private RectTransform m_Template;
-		[SerializeField] private TMP_Text m_CaptionText;
 		[SerializeField] private List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] private int m_Value;
 		[SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
@@ -69,23 +63,14 @@ namespace TMPro
 			set { m_Template = value; }
 		}
 
-		// The label showing the chosen option; RefreshShownValue writes it.
-		public TMP_Text captionText
-		{
-			get { return m_CaptionText; }
-			set { m_CaptionText = value; RefreshShownValue(); }
-		}
-
 		public List<OptionData> options
 		{
 			get { return m_Options; }
-			set { m_Options = value; RefreshShownValue(); }
 		}
 
 		public DropdownEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		// Setting does nothing when equal or when there are no options; otherwise clamps, refreshes and fires
@@ -105,12 +90,9 @@ namespace TMPro
 			}
 		}
 
+		// There is no caption label here, so there is nothing to refresh.
 		public void RefreshShownValue()
 		{
-			if (m_CaptionText != null)
-			{
-				m_CaptionText.text = (m_Value >= 0 && m_Value < m_Options.Count) ? m_Options[m_Value].text : string.Empty;
-			}
 		}
 
 		public void AddOptions(List<string> options)

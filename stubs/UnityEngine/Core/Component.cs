@@ -36,11 +36,6 @@ namespace UnityEngine
 			return m_GameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_GameObject.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_GameObject.GetComponents<T>();
@@ -70,16 +65,6 @@ namespace UnityEngine
 		{
 			return m_GameObject.GetComponentInParent<T>(false);
 		}
-
-		public T GetComponentInParent<T>(bool includeInactive)
-		{
-			return m_GameObject.GetComponentInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_GameObject.SendMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component
@@ -102,11 +87,6 @@ namespace UnityEngine
 					EngineHost.SetEnabledState(b, value);
 				}
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && !m_Destroyed && m_GameObject.activeInHierarchy; }
 		}
 	}
 
@@ -133,16 +113,6 @@ namespace UnityEngine
 			{
 				routine.m_Done = true;
 			}
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutines.Stop(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Coroutines.Stop(this, null);
 		}
 	}
 

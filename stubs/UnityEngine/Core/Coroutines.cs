@@ -1,6 +1,6 @@
 // Stand-in for the engine (UnityEngine), headless: coroutines and the yield instructions. A coroutine runs at once up to
 // its first yield; the loop resumes it: null and WaitForSeconds after Update (never in the frame it yielded),
-// WaitForEndOfFrame at the frame's end, a yielded IEnumerator runs as a sub-coroutine, a yielded Coroutine is waited for.
+// WaitForEndOfFrame at the frame's end.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour m_Owner;
 		internal readonly IEnumerator m_Routine;
-		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal bool m_Done;
 		internal object m_Wait;
 		internal int m_WaitFrame;
@@ -25,7 +24,6 @@ namespace UnityEngine
 		{
 			m_Owner = owner;
 			m_Routine = routine;
-			m_Stack.Push(routine);
 		}
 	}
 
@@ -65,11 +63,12 @@ namespace UnityEngine
 			return c;
 		}
 
-		public static void Stop(MonoBehaviour owner, IEnumerator routine)
+		/// <summary>Stops every coroutine of the owner.</summary>
+		public static void Stop(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in s_All)
 			{
-				if (c.m_Owner == owner && (routine == null || c.m_Routine == routine))
+				if (c.m_Owner == owner)
 				{
 					c.m_Done = true;
 				}
@@ -109,15 +108,7 @@ namespace UnityEngine
 			{
 				return endOfFrame;
 			}
-			if (endOfFrame)
-			{
-				return false;
-			}
-			if (wait is Coroutine)
-			{
-				return ((Coroutine)wait).m_Done;
-			}
-			if (Time.frameCount <= c.m_WaitFrame)
+			if (endOfFrame || Time.frameCount <= c.m_WaitFrame)
 			{
 				return false;
 			}
@@ -134,47 +125,36 @@ namespace UnityEngine
 
 		private static void Step(Coroutine c)
 		{
-			while (!c.m_Done)
+			bool more;
+			try
 			{
-				IEnumerator top = c.m_Stack.Peek();
-				bool more;
-				try
-				{
-					more = top.MoveNext();
-				}
-				catch (Exception e)
-				{
-					c.m_Done = true;
-					EngineHost.Report(e, c.m_Owner);
-					return;
-				}
-				if (c.m_Done)
-				{
-					return;
-				}
-				if (!more)
-				{
-					c.m_Stack.Pop();
-					c.m_Done = c.m_Stack.Count == 0;
-					continue;
-				}
-				object wait = top.Current;
-				if (wait is IEnumerator)
-				{
-					c.m_Stack.Push((IEnumerator)wait);
-					continue;
-				}
-				c.m_Wait = wait;
-				c.m_WaitFrame = Time.frameCount;
-				if (wait is WaitForSeconds)
-				{
-					c.m_WaitUntil = Time.s_Time + ((WaitForSeconds)wait).m_Seconds;
-				}
-				else if (wait is WaitForSecondsRealtime)
-				{
-					c.m_WaitUntil = Time.s_UnscaledTime + ((WaitForSecondsRealtime)wait).m_Seconds;
-				}
+				more = c.m_Routine.MoveNext();
+			}
+			catch (Exception e)
+			{
+				c.m_Done = true;
+				EngineHost.Report(e, c.m_Owner);
 				return;
+			}
+			if (c.m_Done)
+			{
+				return;
+			}
+			if (!more)
+			{
+				c.m_Done = true;
+				return;
+			}
+			object wait = c.m_Routine.Current;
+			c.m_Wait = wait;
+			c.m_WaitFrame = Time.frameCount;
+			if (wait is WaitForSeconds)
+			{
+				c.m_WaitUntil = Time.s_Time + ((WaitForSeconds)wait).m_Seconds;
+			}
+			else if (wait is WaitForSecondsRealtime)
+			{
+				c.m_WaitUntil = Time.s_UnscaledTime + ((WaitForSecondsRealtime)wait).m_Seconds;
 			}
 		}
 	}

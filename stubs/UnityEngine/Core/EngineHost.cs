@@ -25,7 +25,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static bool s_InFrame;
-		private static readonly List<KeyValuePair<Object, double>> s_PendingDestroys = new List<KeyValuePair<Object, double>>();
+		private static readonly List<Object> s_PendingDestroys = new List<Object>();
 		private static readonly List<SceneEntry> s_Scenes = new List<SceneEntry>();
 		private static List<MonoBehaviour> s_DeferredAwake;
 		private static bool s_LoadingScene;
@@ -155,8 +155,6 @@ namespace UnityEngine
 			return go;
 		}
 
-		// ---- messages ----
-
 		internal static void Send(MonoBehaviour b, string message)
 		{
 			MethodInfo m = Messages.Find(b.GetType(), message);
@@ -276,7 +274,7 @@ namespace UnityEngine
 				else if (b != null)
 				{
 					SetEnabledState(b, false);
-					Coroutines.Stop(b, null);
+					Coroutines.Stop(b);
 				}
 			}
 			foreach (Transform child in go.m_Transform.m_Children.ToArray())
@@ -316,26 +314,21 @@ namespace UnityEngine
 			return result;
 		}
 
-		// ---- destroy ----
-
-		internal static void ScheduleDestroy(Object obj, float t)
+		internal static void ScheduleDestroy(Object obj)
 		{
 			if (!ReferenceEquals(obj, null) && !obj.m_Destroyed)
 			{
-				s_PendingDestroys.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + t));
+				s_PendingDestroys.Add(obj);
 			}
 		}
 
 		private static void ProcessDestroys()
 		{
-			for (int i = 0; i < s_PendingDestroys.Count; i++)
+			while (s_PendingDestroys.Count > 0)
 			{
-				KeyValuePair<Object, double> pending = s_PendingDestroys[i];
-				if (pending.Value <= Time.s_Time)
-				{
-					s_PendingDestroys.RemoveAt(i--);
-					DestroyNow(pending.Key);
-				}
+				Object pending = s_PendingDestroys[0];
+				s_PendingDestroys.RemoveAt(0);
+				DestroyNow(pending);
 			}
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 		}
@@ -397,12 +390,10 @@ namespace UnityEngine
 				{
 					Send(b, "OnDestroy");
 				}
-				Coroutines.Stop(b, null);
+				Coroutines.Stop(b);
 			}
 			c.m_Destroyed = true;
 		}
-
-		// ---- scenes ----
 
 		internal static void RequestScene(string name, int buildIndex)
 		{

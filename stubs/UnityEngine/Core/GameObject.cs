@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public enum SendMessageOptions
 	{
-		RequireReceiver = 0,
 		DontRequireReceiver = 1
 	}
 
@@ -22,10 +21,6 @@ namespace UnityEngine
 		internal bool m_DontDestroyOnLoad;
 
 		public GameObject() : this("New Game Object", false)
-		{
-		}
-
-		public GameObject(string name) : this(name, false)
 		{
 		}
 
@@ -139,18 +134,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> result = new List<T>();
@@ -221,11 +204,6 @@ namespace UnityEngine
 			}
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return GetComponentInParent<T>(false);
-		}
-
 		public T GetComponentInParent<T>(bool includeInactive)
 		{
 			for (Transform t = m_Transform; t != null; t = t.m_Parent)
@@ -245,7 +223,6 @@ namespace UnityEngine
 		/// <summary>Calls the method of that name (any visibility, 0 or 1 parameter) on every enabled MonoBehaviour of this object.</summary>
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = false;
 			foreach (Component c in m_Components.ToArray())
 			{
 				MonoBehaviour b = c as MonoBehaviour;
@@ -256,13 +233,8 @@ namespace UnityEngine
 				MethodInfo m = Messages.FindWithArgument(b.GetType(), methodName, value);
 				if (m != null)
 				{
-					received = true;
 					EngineHost.Call(b, m, m.GetParameters().Length == 0 ? null : new object[] { value });
 				}
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!", this);
 			}
 		}
 	}

@@ -81,38 +81,23 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Cloner.Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
+			return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return (T)Cloner.Clone(original, null, false, true, position, rotation);
+			return (T)Cloner.Clone(original, null, true, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
 		{
-			return (T)Cloner.Clone(original, parent, false, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
+			return (T)Cloner.Clone(original, parent, true, position, rotation);
 		}
 
 		/// <summary>Destroys the object at the end of the current frame (of the next frame when called between frames).</summary>
 		public static void Destroy(Object obj)
 		{
-			EngineHost.ScheduleDestroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
-		{
-			EngineHost.ScheduleDestroy(obj, t);
+			EngineHost.ScheduleDestroy(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)
@@ -153,11 +138,6 @@ namespace UnityEngine
 			List<Object> found = EngineHost.FindLive(type, true);
 			return found.Count > 0 ? found[0] : null;
 		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return EngineHost.FindLive(type, false).ToArray();
-		}
 	}
 
 	/// <summary>Instantiate: copies a GameObject tree with all its components' fields, remapping references into the tree.</summary>
@@ -165,7 +145,7 @@ namespace UnityEngine
 	{
 		private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		public static Object Clone(Object original, Transform parent, bool worldSpace, bool hasPose, Vector3 position, Quaternion rotation)
+		public static Object Clone(Object original, Transform parent, bool hasPose, Vector3 position, Quaternion rotation)
 		{
 			if (ReferenceEquals(original, null) || original.m_Destroyed)
 			{
@@ -203,7 +183,7 @@ namespace UnityEngine
 				t.position = position;
 				t.rotation = rotation;
 			}
-			else if (parent == null || worldSpace)
+			else if (parent == null)
 			{
 				t.position = from.position;
 				t.rotation = from.rotation;

@@ -14,8 +14,7 @@ namespace UnityEngine
 		private static float s_UnscaledDeltaTime;
 		private static bool s_InFixedStep;
 		private static int s_FrameCount;
-		private static float s_TimeScale = 1f;
-		private static float s_FixedDeltaTime = 0.02f;
+		private const float s_FixedDeltaTime = 0.02f;
 
 		/// <summary>Scaled frame time; inside FixedUpdate and physics it is fixedDeltaTime, as in the engine.</summary>
 		public static float deltaTime
@@ -41,13 +40,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime
 		{
 			get { return s_FixedDeltaTime; }
-			set { s_FixedDeltaTime = value; }
-		}
-
-		public static float timeScale
-		{
-			get { return s_TimeScale; }
-			set { s_TimeScale = value; }
 		}
 
 		public static int frameCount
@@ -59,7 +51,7 @@ namespace UnityEngine
 		{
 			s_FrameCount++;
 			s_UnscaledDeltaTime = unscaledDelta;
-			s_DeltaTime = unscaledDelta * s_TimeScale;
+			s_DeltaTime = unscaledDelta;
 			s_UnscaledTime += unscaledDelta;
 			s_Time += s_DeltaTime;
 		}
@@ -81,8 +73,6 @@ namespace UnityEngine
 			s_DeltaTime = s_UnscaledDeltaTime = 0f;
 			s_InFixedStep = false;
 			s_FrameCount = 0;
-			s_TimeScale = 1f;
-			s_FixedDeltaTime = 0.02f;
 		}
 	}
 
@@ -91,11 +81,6 @@ namespace UnityEngine
 		public static bool isEditor
 		{
 			get { return false; }
-		}
-
-		public static bool isPlaying
-		{
-			get { return true; }
 		}
 
 		/// <summary>Set by Quit(); the host reads it (OnApplicationQuit is sent after the frame, or at once between frames).</summary>
@@ -133,17 +118,7 @@ namespace UnityEngine
 			Write(string.Empty, message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(string.Empty, message);
-		}
-
 		public static void LogWarning(object message)
-		{
-			Write("Warning: ", message);
-		}
-
-		public static void LogWarning(object message, Object context)
 		{
 			Write("Warning: ", message);
 		}
@@ -160,10 +135,6 @@ namespace UnityEngine
 
 		// Nothing is drawn headless; the calls are accepted.
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true)
 		{
 		}
 	}
@@ -183,22 +154,12 @@ namespace UnityEngine
 			return Get(key, defaultValue);
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Get(key, defaultValue);
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return Get(key, defaultValue);
 		}
 
 		public static void SetInt(string key, int value)
-		{
-			s_Values[key] = value;
-		}
-
-		public static void SetFloat(string key, float value)
 		{
 			s_Values[key] = value;
 		}
@@ -236,11 +197,8 @@ namespace UnityEngine
 
 		public Ping(string address)
 		{
-			ip = address;
 			m_Frame = Time.frameCount;
 		}
-
-		public string ip { get; private set; }
 
 		public bool isDone
 		{
@@ -260,8 +218,7 @@ namespace UnityEngine
 	public enum CursorLockMode
 	{
 		None = 0,
-		Locked = 1,
-		Confined = 2
+		Locked = 1
 	}
 
 	public static class Cursor

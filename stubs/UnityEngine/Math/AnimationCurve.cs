@@ -30,31 +30,13 @@ namespace UnityEngine
 
 	public class AnimationCurve
 	{
-		private List<Keyframe> m_keys = new List<Keyframe>();
-
-		public AnimationCurve()
-		{
-		}
+		private readonly List<Keyframe> m_keys;
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			this.keys = keys;
+			m_keys = new List<Keyframe>(keys);
+			m_keys.Sort((p, q) => p.time.CompareTo(q.time));
 		}
-
-		/// <summary>A copy of the keys, sorted by time; assigning replaces them all.</summary>
-		public Keyframe[] keys
-		{
-			get { return m_keys.ToArray(); }
-			set
-			{
-				m_keys = new List<Keyframe>(value);
-				m_keys.Sort((p, q) => p.time.CompareTo(q.time));
-			}
-		}
-
-		public int length { get { return m_keys.Count; } }
-
-		public Keyframe this[int index] { get { return m_keys[index]; } }
 
 		/// <summary>A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
@@ -65,53 +47,6 @@ namespace UnityEngine
 			}
 			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd)
-			{
-				return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			}
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
-
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-		}
-
-		/// <summary>Adds a key with a smooth tangent taken from its neighbours; -1 if a key already has that time.</summary>
-		public int AddKey(float time, float value)
-		{
-			int index = AddKey(new Keyframe(time, value));
-			if (index < 0 || m_keys.Count < 2)
-			{
-				return index;
-			}
-			Keyframe prev = m_keys[Math.Max(index - 1, 0)];
-			Keyframe next = m_keys[Math.Min(index + 1, m_keys.Count - 1)];
-			float tangent = next.time != prev.time ? (next.value - prev.value) / (next.time - prev.time) : 0f;
-			Keyframe key = m_keys[index];
-			key.inTangent = tangent;
-			key.outTangent = tangent;
-			m_keys[index] = key;
-			return index;
-		}
-
-		public int AddKey(Keyframe key)
-		{
-			int index = 0;
-			while (index < m_keys.Count && m_keys[index].time < key.time)
-			{
-				index++;
-			}
-			if (index < m_keys.Count && m_keys[index].time == key.time)
-			{
-				return -1;
-			}
-			m_keys.Insert(index, key);
-			return index;
 		}
 
 		/// <summary>The curve's value at time; before the first key and after the last it holds their values.</summary>

@@ -3,18 +3,10 @@ using System;
 
 namespace UnityEngine
 {
-	/// <summary>A bit per layer (32 layers). Layers 0..5 carry the engine's built-in names.</summary>
+	/// <summary>A bit per layer (32 layers).</summary>
 	public struct LayerMask
 	{
-		private static readonly string[] s_layerNames = new string[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
 		private int m_Mask;
-
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
 
 		public static implicit operator int(LayerMask mask)
 		{
@@ -25,39 +17,6 @@ namespace UnityEngine
 		{
 			LayerMask mask;
 			mask.m_Mask = intVal;
-			return mask;
-		}
-
-		/// <summary>The layer with that name, or -1.</summary>
-		public static int NameToLayer(string layerName)
-		{
-			if (string.IsNullOrEmpty(layerName))
-			{
-				return -1;
-			}
-			return Array.IndexOf(s_layerNames, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= s_layerNames.Length)
-			{
-				return "";
-			}
-			return s_layerNames[layer];
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-				{
-					mask |= 1 << layer;
-				}
-			}
 			return mask;
 		}
 	}
@@ -78,23 +37,11 @@ namespace UnityEngine
 		public Vector3 origin
 		{
 			get { return m_Origin; }
-			set { m_Origin = value; }
 		}
 
 		public Vector3 direction
 		{
 			get { return m_Direction; }
-			set { m_Direction = value.normalized; }
-		}
-
-		public Vector3 GetPoint(float distance)
-		{
-			return m_Origin + m_Direction * distance;
-		}
-
-		public override string ToString()
-		{
-			return "Origin: " + m_Origin + ", Dir: " + m_Direction;
 		}
 	}
 
@@ -119,19 +66,16 @@ namespace UnityEngine
 		public Vector3 point
 		{
 			get { return m_Point; }
-			set { m_Point = value; }
 		}
 
 		public Vector3 normal
 		{
 			get { return m_Normal; }
-			set { m_Normal = value; }
 		}
 
 		public float distance
 		{
 			get { return m_Distance; }
-			set { m_Distance = value; }
 		}
 
 		public Collider collider { get { return m_Collider; } }
@@ -168,31 +112,11 @@ namespace UnityEngine
 		public Vector3 center
 		{
 			get { return m_Center; }
-			set { m_Center = value; }
-		}
-
-		public Vector3 extents
-		{
-			get { return m_Extents; }
-			set { m_Extents = value; }
-		}
-
-		public Vector3 size
-		{
-			get { return m_Extents * 2f; }
-			set { m_Extents = value * 0.5f; }
 		}
 
 		public Vector3 min { get { return m_Center - m_Extents; } }
 
 		public Vector3 max { get { return m_Center + m_Extents; } }
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min;
-			Vector3 hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
 
 		public bool Intersects(Bounds other)
 		{

@@ -88,40 +88,6 @@ namespace UnityEngine
 		}
 	}
 
-	public struct ContactPoint
-	{
-		private Vector3 m_Point;
-
-		private Vector3 m_Normal;
-
-		private Collider m_ThisCollider;
-
-		private Collider m_OtherCollider;
-
-		private float m_Separation;
-
-		internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider, float separation)
-		{
-			m_Point = point;
-			m_Normal = normal;
-			m_ThisCollider = thisCollider;
-			m_OtherCollider = otherCollider;
-			m_Separation = separation;
-		}
-
-		public Vector3 point { get { return m_Point; } }
-
-		/// <summary>Points away from the other collider, towards this one.</summary>
-		public Vector3 normal { get { return m_Normal; } }
-
-		public Collider thisCollider { get { return m_ThisCollider; } }
-
-		public Collider otherCollider { get { return m_OtherCollider; } }
-
-		/// <summary>Negative: how deep the two overlap.</summary>
-		public float separation { get { return m_Separation; } }
-	}
-
 	/// <summary>What OnCollisionEnter / OnCollisionStay receive: the other side of the touch.</summary>
 	public class Collision
 	{
@@ -129,23 +95,11 @@ namespace UnityEngine
 
 		private Rigidbody m_Rigidbody;
 
-		private Vector3 m_RelativeVelocity;
-
-		private ContactPoint[] m_Contacts;
-
-		internal Collision(Collider other, Vector3 relativeVelocity, ContactPoint[] contacts)
+		internal Collision(Collider other)
 		{
 			m_Collider = other;
 			m_Rigidbody = other.attachedRigidbody;
-			m_RelativeVelocity = relativeVelocity;
-			m_Contacts = contacts;
 		}
-
-		/// <summary>The other collider.</summary>
-		public Collider collider { get { return m_Collider; } }
-
-		/// <summary>The other collider's Rigidbody, or null.</summary>
-		public Rigidbody rigidbody { get { return m_Rigidbody; } }
 
 		/// <summary>The other side's Rigidbody if it has one, else its collider.</summary>
 		public Component other
@@ -164,10 +118,5 @@ namespace UnityEngine
 		public GameObject gameObject { get { return other.gameObject; } }
 
 		public Transform transform { get { return other.transform; } }
-
-		/// <summary>The other side's velocity minus this side's.</summary>
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-
-		public ContactPoint[] contacts { get { return m_Contacts; } }
 	}
 }

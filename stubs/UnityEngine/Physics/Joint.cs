@@ -4,7 +4,6 @@ namespace UnityEngine
 	public enum ConfigurableJointMotion
 	{
 		Locked = 0,
-		Limited = 1,
 		Free = 2
 	}
 
@@ -44,12 +43,6 @@ namespace UnityEngine
 
 		private ConfigurableJointMotion m_ZMotion = ConfigurableJointMotion.Free;
 
-		private ConfigurableJointMotion m_AngularXMotion = ConfigurableJointMotion.Free;
-
-		private ConfigurableJointMotion m_AngularYMotion = ConfigurableJointMotion.Free;
-
-		private ConfigurableJointMotion m_AngularZMotion = ConfigurableJointMotion.Free;
-
 		public ConfigurableJointMotion xMotion
 		{
 			get { return m_XMotion; }
@@ -66,24 +59,6 @@ namespace UnityEngine
 		{
 			get { return m_ZMotion; }
 			set { m_ZMotion = value; }
-		}
-
-		public ConfigurableJointMotion angularXMotion
-		{
-			get { return m_AngularXMotion; }
-			set { m_AngularXMotion = value; }
-		}
-
-		public ConfigurableJointMotion angularYMotion
-		{
-			get { return m_AngularYMotion; }
-			set { m_AngularYMotion = value; }
-		}
-
-		public ConfigurableJointMotion angularZMotion
-		{
-			get { return m_AngularZMotion; }
-			set { m_AngularZMotion = value; }
 		}
 	}
 }

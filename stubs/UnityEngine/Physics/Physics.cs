@@ -23,64 +23,6 @@ namespace UnityEngine
 			set { s_Gravity = value; }
 		}
 
-		// ---- raycasts ----
-
-		public static bool Raycast(Vector3 origin, Vector3 direction)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, float.PositiveInfinity, AllLayers, out hit);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, maxDistance, AllLayers, out hit);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, maxDistance, layerMask, out hit);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-		{
-			return Cast(origin, direction, float.PositiveInfinity, AllLayers, out hitInfo);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-		{
-			return Cast(origin, direction, maxDistance, AllLayers, out hitInfo);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			return Cast(origin, direction, maxDistance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, float.PositiveInfinity, AllLayers, out hit);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, maxDistance, AllLayers, out hit);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance, int layerMask)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out hit);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Cast(ray.origin, ray.direction, float.PositiveInfinity, AllLayers, out hitInfo);
-		}
-
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			return Cast(ray.origin, ray.direction, maxDistance, AllLayers, out hitInfo);
@@ -89,12 +31,6 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out hitInfo);
-		}
-
-		/// <summary>Every collider the ray enters within maxDistance, in no particular order.</summary>
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = AllLayers)
-		{
-			return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
 		}
 
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = AllLayers)
@@ -323,21 +259,19 @@ namespace UnityEngine
 				ColliderPair key = new ColliderPair(a, b);
 				s_Touching.Add(key);
 				string message = before.Contains(key) ? "OnCollisionStay" : "OnCollisionEnter";
-				Vector3 va = bodies[pair[0]] != null ? bodies[pair[0]].velocity : Vector3.zero;
-				Vector3 vb = bodies[pair[1]] != null ? bodies[pair[1]].velocity : Vector3.zero;
-				Deliver(message, a, b, boxes[pair[0]], boxes[pair[1]], vb - va);
-				Deliver(message, b, a, boxes[pair[1]], boxes[pair[0]], va - vb);
+				Deliver(message, a, b);
+				Deliver(message, b, a);
 			}
 		}
 
 		/// <summary>Sends the message to self's object, and to its Rigidbody's object when that is another one.</summary>
-		private static void Deliver(string message, Collider self, Collider other, Box selfBox, Box otherBox, Vector3 relativeVelocity)
+		private static void Deliver(string message, Collider self, Collider other)
 		{
 			if (!self || !other)
 			{
 				return;
 			}
-			Collision collision = new Collision(other, relativeVelocity, new ContactPoint[] { Contact(self, other, selfBox, otherBox) });
+			Collision collision = new Collision(other);
 			GameObject target = self.gameObject;
 			target.SendMessage(message, collision, SendMessageOptions.DontRequireReceiver);
 			Rigidbody body = self.attachedRigidbody;
@@ -345,25 +279,6 @@ namespace UnityEngine
 			{
 				body.gameObject.SendMessage(message, collision, SendMessageOptions.DontRequireReceiver);
 			}
-		}
-
-		/// <summary>One contact at the middle of the overlap of the two bounds, on the axis of least depth.</summary>
-		private static ContactPoint Contact(Collider self, Collider other, Box selfBox, Box otherBox)
-		{
-			Vector3 lo = Vector3.Max(selfBox.Bounds.min, otherBox.Bounds.min);
-			Vector3 hi = Vector3.Min(selfBox.Bounds.max, otherBox.Bounds.max);
-			Vector3 depth = hi - lo;
-			int axis = 0;
-			for (int i = 1; i < 3; i++)
-			{
-				if (depth[i] < depth[axis])
-				{
-					axis = i;
-				}
-			}
-			Vector3 normal = Vector3.zero;
-			normal[axis] = selfBox.Center[axis] >= otherBox.Center[axis] ? 1f : -1f;
-			return new ContactPoint((lo + hi) * 0.5f, normal, self, other, -depth[axis]);
 		}
 
 		/// <summary>Separating-axis test of two oriented boxes; touching counts as overlapping.</summary>

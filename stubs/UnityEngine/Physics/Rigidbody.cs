@@ -19,9 +19,8 @@ namespace UnityEngine
 	{
 		private float m_Mass = 1f;
 
-		private float m_Drag;
-
-		private float m_AngularDrag = 0.05f;
+		// The engine's default angular drag (drag defaults to 0).
+		private const float AngularDrag = 0.05f;
 
 		private bool m_UseGravity = true;
 
@@ -35,18 +34,6 @@ namespace UnityEngine
 		{
 			get { return m_Mass; }
 			set { m_Mass = Math.Max(value, 1e-7f); }
-		}
-
-		public float drag
-		{
-			get { return m_Drag; }
-			set { m_Drag = value; }
-		}
-
-		public float angularDrag
-		{
-			get { return m_AngularDrag; }
-			set { m_AngularDrag = value; }
 		}
 
 		public bool useGravity
@@ -84,16 +71,6 @@ namespace UnityEngine
 		{
 			get { return transform.rotation; }
 			set { transform.rotation = value; }
-		}
-
-		public void MovePosition(Vector3 position)
-		{
-			transform.position = position;
-		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			transform.rotation = rot;
 		}
 
 		private Vector3 Change(Vector3 amount, ForceMode mode)
@@ -155,8 +132,7 @@ namespace UnityEngine
 			{
 				m_Velocity += gravity * step;
 			}
-			m_Velocity *= Mathf.Clamp01(1f - m_Drag * step);
-			m_AngularVelocity *= Mathf.Clamp01(1f - m_AngularDrag * step);
+			m_AngularVelocity *= Mathf.Clamp01(1f - AngularDrag * step);
 			position += m_Velocity * step;
 			float spin = m_AngularVelocity.magnitude;
 			if (spin > 1e-9f)
