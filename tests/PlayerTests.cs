@@ -127,11 +127,16 @@ public class PlayerTests : IDisposable
 		p.SaveFloat("a", 1f);
 		p.SaveFloat("a", 2f);
 		Equal(new[] { 2f, 7f }, new[] { p.LoadFloat("a", 0f), p.LoadFloat("b", 7f) });
+		p.m_weaponHandler.CurrentWeapon = EquipSlots.WeaponSlot01;
 		p.ForceHolster = true;
 		Equal(EquipSlots.HolsterSlot, p.m_weaponHandler.CurrentWeapon);
-		False(Player.IsInterface());
-		Minigame_Healing.isHealing = true;
-		True(Player.IsInterface());
+		foreach (Action<bool> f in new Action<bool>[] { v => Player.usingInterface = v, v => MapHandler.isMiniMap = v, v => CA_BuyMenu.IsOpen = v, v => Minigame_Healing.isHealing = v })
+		{
+			False(Player.IsInterface());
+			f(true);
+			True(Player.IsInterface());
+			f(false);
+		}
 		Same(p, Player.GetNetWorkOwner(new GameObject()));
 		var torso = p.Torso.GetComponent<Rigidbody>();
 		p.LockPlayer();
@@ -205,42 +210,53 @@ public class PlayerTests : IDisposable
 		PlayerDeath d = p.m_playerDeath;
 		CharacterGearHandler gear = p.m_characterGearHandler;
 		Hit(d, 200f);
+		True(d.isDown && !d.dead);
 		d.Ressurect();
 		True(d.health == 15f && !d.isDown && !d.dead);
-		var armour = Object.Instantiate(Prefabs.Ammo).GetComponent<Pickup>();
-		armour.gameObject.AddComponent<GearPickup>().gear = NewGear(GearType.ARMOR);
-		p.m_inventory.SetEquipmentInSlot(EquipSlots.ArmorSlot, armour);
+		foreach (var t in new[] { GearType.ARMOR, GearType.HELMET })
+		{
+			var worn = Object.Instantiate(Prefabs.Ammo).GetComponent<Pickup>();
+			worn.gameObject.AddComponent<GearPickup>().gear = NewGear(t);
+			p.m_inventory.SetEquipmentInSlot(t == GearType.ARMOR ? EquipSlots.ArmorSlot : EquipSlots.HeadSlot, worn);
+		}
 		d.SetAliveState(false, true, 40f);
 		True(d.isDown && d.health == 40f && gear.GetGearInstance(GearType.ARMOR) == null);
 		d.SetAliveState(true, false, 0f);
-		True(d.dead && gear.GetGearInstance(GearType.ARMOR) != null);
+		True(d.dead && gear.GetGearInstance(GearType.ARMOR) != null && gear.GetGearInstance(GearType.HELMET) != null);
 		d.AssignNewHealth(150f);
 		Equal(100f, d.health);
 		d.AssignNewHealth(-20f);
 		Equal(-1f, d.health);
-		d.SetAliveState(false, false, 100f);
-		RunFrames(1);
 		Gun first = World.GiveGun(p, 60);
-		var second = Object.Instantiate(Prefabs.Gun).GetComponent<Gun>();
-		p.m_weaponHandler.Equip(second, EquipSlots.WeaponSlot02);
-		gear.AttachGear(NewGear(GearType.HELMET));
+		var sight = SceneData.Child(first.gameObject, "Sight").AddComponent<WeaponAttatchment>();
+		Func<EquipSlots, Gun> arm = s => { var g = Object.Instantiate(Prefabs.Gun).GetComponent<Gun>(); p.m_weaponHandler.Equip(g, s); return g; };
+		Gun third = arm(EquipSlots.WeaponSlot03), second = arm(EquipSlots.WeaponSlot02);
+		second.gameObject.SetActive(false);
+		d.SetAliveState(false, false, 100f);
+		True(second.gameObject.activeSelf);
+		RunFrames(1);
 		p.m_sitting.isSeated = true;
 		InventoryUI.SetState(true);
 		int dies = 0;
 		d.DieAction += () => dies++;
+		d.DieActionWithPlayer += x => dies += x == p ? 1 : 9;
 		Hit(d, 200f);
 		d.Kill(true);
-		True(d.isDown && !d.dead && !InventoryUI.instance.IsOpen && first.transform.parent == null);
+		True(d.isDown && !d.dead && !InventoryUI.instance.IsOpen && first.transform.parent == null && sight.transform.parent == null);
 		Null(p.m_inventory.GetEquipmentInSlot(EquipSlots.WeaponSlot01));
 		Equal(EquipSlots.WeaponSlot01, p.m_weaponHandler.CurrentWeapon);
 		Equal(2f, p.GetComponent<RagdollHandler>().timeToFall, 3);
 		RunFrames(2);
-		True(d.dead && dies == 1 && d.health == 0f && second == null && first != null && !p.m_sitting.isSeated);
+		True(d.dead && dies == 2 && d.health == 0f && second == null && third == null && first != null && !p.m_sitting.isSeated);
 		True(gear.GetGearInstance(GearType.ARMOR) == null && gear.GetGearInstance(GearType.HELMET) == null);
 		var lockout = Object.FindObjectOfType<UILockedOutScreen>().gameObject;
-		RunFor(2.1f);
-		True(!lockout.activeSelf && p != null);
-		RunFor(8f);
+		RunFor(1.9f);
+		True(lockout.activeSelf);
+		RunFor(0.2f);
+		False(lockout.activeSelf);
+		RunFor(7.7f);
+		True(p != null);
+		RunFor(0.3f);
 		True(p == null);
 	}
 
@@ -265,12 +281,16 @@ public class PlayerTests : IDisposable
 		p.stats.regenerationAdd = 5f;
 		RunFor(1.1f);
 		Equal(62.5f, d.health, 3);
+		Player.localPlayer = null;
+		RunFor(1.1f);
+		Equal(62.5f, d.health, 3);
 		d = Match().m_playerDeath;
 		Begin();
 		Hit(d, 20f, true);
 		int sent = Sent(203);
 		d.Heal(10f);
 		Equal(sent + 1, Sent(203));
+		Equal(97f, BitConverter.ToSingle(StandInServer.Instance.Requests.FindLast(r => r.SubOperation == 203).Payload));
 		Equal(87f, d.health, 3);
 	}
 
@@ -305,6 +325,7 @@ public class PlayerTests : IDisposable
 		RunFrames(1);
 		Same(normal, post.profile);
 		cam.SetUIPost();
+		post.profile = normal;
 		RunFrames(1);
 		NotSame(normal, post.profile);
 		cam.SetPos(cam.transform.parent.position + Vector3.forward);
@@ -321,8 +342,24 @@ public class PlayerTests : IDisposable
 		Input.HoldKey(KeyCode.LeftShift);
 		RunFrame(0.02f);
 		Input.ReleaseAll();
+		Vector3 at = god.transform.position;
 		RunFrame(0.02f);
 		Equal(2.8025f, god.velocity.x, 3);
+		Near(at + god.velocity * 0.004f, god.transform.position);
+		god.velocity = Vector3.zero;
+		foreach (var k in new[] { KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D })
+		{
+			Input.HoldKey(k);
+		}
+		foreach (var (up, down) in new[] { (KeyCode.E, KeyCode.Q), (KeyCode.Space, KeyCode.LeftControl) })
+		{
+			Input.HoldKey(up);
+			Input.HoldKey(down);
+			RunFrame(0.02f);
+			Near(Vector3.zero, god.velocity);
+			Input.ReleaseKey(up);
+			Input.ReleaseKey(down);
+		}
 		god.enabled = false;
 		True(p.m_hasControl.hasControl);
 	}
@@ -344,6 +381,9 @@ public class PlayerTests : IDisposable
 		Player p = World.Offline();
 		p.m_characterGearHandler.AttachGear(NewGear(GearType.TORSO));
 		Gains g = Gains(p);
+		p.m_hasControl.hasControl = false;
+		g.AddLift();
+		p.m_hasControl.hasControl = true;
 		for (int i = 0; i < 50; i++)
 		{
 			g.AddLift();
@@ -375,6 +415,10 @@ public class PlayerTests : IDisposable
 		Send(PhotonEventCode.PlayerDied, w => w.Write((byte)5));
 		Equal("PRESS [ E ] TO SUMMON BACK YOUR FRIENDS", altar.GetPrompt());
 		False(Player.IsInterface());
+		altar.transform.position += cam.forward * 2f;
+		World.Press(KeyCode.E);
+		False(Player.IsInterface());
+		altar.transform.position -= cam.forward * 2f;
 		World.Press(KeyCode.E);
 		Same(p.m_altarSummon, p.BlessingMenu.Altar);
 		True(Player.IsInterface());
