@@ -41,10 +41,11 @@ public class MatchTests
 		StandInServer.Start();
 		SceneManager.LoadScene(Scenes.Menu);
 		Program.RunUntil(() => StandInServer.Instance.Clients.Any(x => x.InLobby), 5f);
+		LootDatabase.Instance.AddEntry(9, CreatePrefab("Hat").AddComponent<Gear>().gameObject);
+		FindObjectOfType<CharacterGearHandler>().AttachGear(new[] { 9 });
 		foreach (string b in new[] { "StartButton", "Bomb" }) FindObjectsOfType<Button>().First(x => x.name == b).onClick.Invoke();
 		True(Program.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 15f));
 		F(2);
-		LootDatabase.Instance.AddEntry(9, CreatePrefab("Hat").AddComponent<Gear>().gameObject);
 	}
 	static void Started()
 	{
@@ -117,7 +118,7 @@ public class MatchTests
 		st.enabled = false;
 		st.gameObject.AddComponent<AssignAllStreamers>();
 		Spawn(0, 3f, 90f);
-		True(old == null && Me.gameObject.activeSelf && Me.GetComponent<HasControl>().hasControl);
+		True(old == null && Me.gameObject.activeSelf && Me.GetComponent<HasControl>().hasControl && In<Gear>(Me) != null);
 		Equal(("(LOCAL)0 : " + C.PlayerName, 3f, 90f), (Me.name, Me.transform.position.x, Mathf.Round(Me.transform.eulerAngles.y)));
 		Equal(H.LocalPlayer.PlayerHip, Get<Transform>(st, "m_camera"));
 		Join(1, 1);
@@ -128,7 +129,7 @@ public class MatchTests
 		Set(H, "m_OnPlayersUpdatedAction", (Action)(() => n++));
 		Send(E.PlayerRespawn, B3, Re(1, 5f, 3), Re(1, 9f, 3), Re(2, 7f));
 		var r = Find(1);
-		Equal((1, 1, 3), (n, Alive.Count(x => x == r), (int)r.CurseMask));
+		Equal((1, 2, 3), (n, Alive.Count(x => x == r || x == H.LocalPlayer), (int)r.CurseMask));
 		var rp = Body(1);
 		False(rp.isFriendly || rp.GetComponent<HasControl>().hasControl || !rp.gameObject.activeSelf);
 		Equal((EnemyMaterial, true, 5f), (In<Renderer>(rp).sharedMaterial, In<Gear>(rp) != null, rp.transform.position.x));
@@ -141,8 +142,9 @@ public class MatchTests
 		Started();
 		Equal(0, Arm(Remote(1, 1)).bullets);
 		var at = new V(30f, 2f, 0f);
-		Fire((FiringMode)3, at, Q);
-		True(V.Distance(FindObjectOfType<ProjectileHit>().transform.position, at) < 10f);
+		Fire((FiringMode)3, at, new object[] { 0f, .7071f, 0f, .7071f });
+		var ph = FindObjectOfType<ProjectileHit>().transform;
+		True(V.Distance(ph.position, at) < 10f && ph.forward.x > .9f);
 		Fire(FiringMode.Fire);
 		Set(H, "m_Inited", false);
 		Fire(FiringMode.Fire);
@@ -159,7 +161,7 @@ public class MatchTests
 		var p = new V(4f, 2f, 4f);
 		Run(1, E.PlayerUpdate, B3, Full(9, p, 0), Full(0, p, 0), Full(1, p, 0x81), B1, 5, new V(9f, 0f, 0f), Q);
 		var hip = In<Hip>(Body(1)).transform;
-		Equal((p, (byte)0x81, new Vector2(10f, 20f), true), (r.PlayerPosition, r.MovementType, r.PlayerRotation, r.IsAiming));
+		Equal((p, (byte)0x81, new Vector2(10f, 20f), true, V.forward), (r.PlayerPosition, r.MovementType, r.PlayerRotation, r.IsAiming, r.MovementDirection));
 		True(V.Distance(hip.position, p) < 0.5f && hip.GetComponent<Rigidbody>().velocity.y > 1f);
 		True(Me.transform.position.x < 1f && car.CarReference.transform.position.x == 9f);
 		Send(E.PlayerUpdate, B1, B1, B2, V.one, 45f, B0);
@@ -178,7 +180,7 @@ public class MatchTests
 		Send(E.PlayerUpdate, B1, Full(1, p, 0), B0);
 		Equal(p.y - 0.9387f, y, 4);
 	}
-	static object[] P(byte i, int gear) => new object[] { i, B0, GunItem, 50f, true, true, gear, gear == 1 ? 9 : null, GunItem, -1, -1, 0, B0 };
+	static object[] P(byte i, int gear) => new object[] { i, B3, GunItem, 50f, true, true, gear, gear == 1 ? 9 : null, GunItem, -1, -1, 0, B0 };
 
 	[Fact]
 	public void ChunkEventsPlaceAndDrop()
@@ -196,13 +198,16 @@ public class MatchTests
 		Run(4, E.ChunkEntry, B0, B2, (ushort)2, (ushort)2, P(0, 1), P(1, 1), loot, 5, V.one, loot, 6, V.one, 5, c, B1, NO, 6, c, NO, NO);
 		var cars = Of<List<TABGCarClient>>("m_Cars");
 		var rp = Body(1);
-		Equal((GunItem, 50f, true, 5, 5), (r.WeaponType, r.Health, r.IsDown, r.CurrentCar.CarIndex, Loot.Single().PickUpGun.m_quanitity));
+		Equal((GunItem, 50f, true, 5, 5, 3), (r.WeaponType, r.Health, r.IsDown, r.CurrentCar.CarIndex, Loot.Single().PickUpGun.m_quanitity, (int)r.PlayerState));
 		True(rp.skyDiving.enabled && rp.GetComponent<PlayerDeath>().isDown && rp.m_sitting.isSeated && r.IsDriving);
 		True(In<Gun>(rp) != null && In<Gear>(rp) != null);
 		Equal((false, true), (cars[0].CarReference.mainRig.isKinematic, cars[1].CarReference.mainRig.isKinematic));
+		H.HandleChunkEntry(Ev(B1, B1, 0, P(1, 99)));
 		Throws<System.IO.InvalidDataException>(() => H.HandleChunkEntry(Ev(B0, B1, 0, P(1, 99))));
 		Send(E.PlayerEnteredChunk, P(1, 0), 10, 3, 90, B1, 6, B1, NO);
 		Equal((3, 6), (In<PublicInt>(rp).publicInt, r.CurrentCar.CarIndex));
+		Send(E.PlayerLeftChunk, B1, B1, B3);
+		True(r.PlayerObject != null);
 		Send(E.PlayerLeftChunk, B1, B2, B3, B0);
 		True(r.PlayerObject == null && cars[1].CarReference == null && cars[0].CarReference != null);
 	}
@@ -234,7 +239,11 @@ public class MatchTests
 		r.Down();
 		Send(E.ReviveState, B2, B1, B2);
 		Send(E.GameInfo, (byte)GameMode.Brawl, B0);
-		False(r.IsDown);
+		StandInServer.Instance.SendEvent((byte)E.GameInfo, Program.Packet());
+		F(2);
+		IsType<System.IO.EndOfStreamException>(Exceptions.Single());
+		Exceptions.Clear();
+		False(r.IsDown || d.isDown);
 	}
 
 	[Fact]
@@ -264,6 +273,8 @@ public class MatchTests
 		var shots = Sent(206);
 		Equal((60f, 0, 0), (BitConverter.ToSingle(Sent(203).Last(), 0), Sent(204).Single()[0], Sent(205).Single()[0]));
 		Equal((1, 5, 3, 33, 7, id, true), (shots[0][0], shots[0].Length, shots[1][0], shots[1].Length, shots[2][0], BitConverter.ToInt32(shots[2], 33), id < 0));
+		Func<int, float> f = k => BitConverter.ToSingle(shots[1], k);
+		True(Math.Abs(f(17) * f(17) + f(21) * f(21) + f(25) * f(25) + f(29) * f(29) - 1) < .01 && new V(f(5), f(9), f(13)) != V.zero);
 	}
 
 	[Fact]
@@ -311,18 +322,19 @@ public class MatchTests
 		F(2);
 		var last = Sent(207).Last();
 		Equal((8, 42, 1), (Sent(207).Length, BitConverter.ToInt32(last, 1), last[5]));
-		Equal(1.5f, BitConverter.ToSingle(new SyncWatcherDataFloat(1.5f).GetPackedData(), 0));
+		Equal(BitConverter.GetBytes(1.5f), new SyncWatcherDataFloat(1.5f).GetPackedData());
 	}
-	static bool TeamWalls(byte mode)
+	static int TeamWalls(byte mode)
 	{
 		C.Client.CurrentRoom.CustomProperties[TABGKeys.MATCHMODE_KEY] = mode;
 		var g = new GameObject("Walls");
 		g.SetActive(false);
 		var s = g.AddComponent<TeamSoloSelectorBrawl>();
-		Set(s, "m_SoloWalls", new GameObject("Solo"));
+		var so = new GameObject("Solo");
+		Set(s, "m_SoloWalls", so);
 		Set(s, "m_TeamWalls", g = new GameObject("Team"));
 		s.gameObject.SetActive(true);
-		return g.activeSelf;
+		return (g.activeSelf ? 2 : 0) + (so.activeSelf ? 1 : 0);
 	}
 
 	[Fact]
@@ -339,9 +351,9 @@ public class MatchTests
 		var b = FindObjectsOfType<Player>().Where(x => x.transform.position.x >= 50f).OrderBy(x => x.transform.position.x).ToArray();
 		True(b.Length == 2 && b.All(x => !x.GetComponent<HasControl>().hasControl) && b[0].isFriendly && !b[1].isFriendly);
 		Equal((EnemyMaterial, true), (In<Renderer>(b[1]).sharedMaterial, In<Gear>(b[1]) != null && In<Gun>(b[1]) != null));
-		Equal((true, false), (TeamWalls(1), TeamWalls(0)));
+		Equal((2, 1, 1), (TeamWalls(1), TeamWalls(0), TeamWalls(2)));
 		C.SetNetworkMatch(false);
-		True(TeamWalls(0));
+		Equal(2, TeamWalls(0));
 		Func<bool> dead = H.HasDeadTeamMates;
 		Join(2, 0);
 		Die(1);
