@@ -55,7 +55,7 @@ public class WorldTests
 		RunFrames(1);
 		Equal(new object[] { ("local", mine), ("a", mine), "b", ("a", other), "b" }, log);
 		players.gameObject.SetActive(false);
-		Remote();
+		Object.Instantiate(mine);
 		Gun gun = GiveGun(local, 0);
 		RunFrames(1);
 		Equal(new object[] { gun }, log.GetRange(5, log.Count - 5));
@@ -117,28 +117,28 @@ public class WorldTests
 	public void GangstaKeyPlaysEachPlayersMusicInStep()
 	{
 		Player one = Offline();
+		Player two = Remote();
+		RunFrames(1);
 		EventInstance first = RuntimeManager.Instances[0];
+		EventInstance second = RuntimeManager.Instances[1];
+		for (int i = 0; i < 3; i++)
+		{
+			Gear gear = EngineHost.CreatePrefab("Gear").AddComponent<Gear>();
+			gear.gearType = (Gear.GearType)(i % 2);
+			gear.setBonus = Gear.SetBonus.TRI_POLOSKI;
+			(i == 0 ? one : two).m_characterGearHandler.AttachGear(gear);
+		}
 		Press(KeyCode.G);
 		Equal((true, 0f), (Music(first).Item1, Music(first).Item2));
 		RunFor(1f);
-		Player two = Remote();
-		RunFrames(1);
-		EventInstance second = RuntimeManager.Instances[1];
 		False(Music(second).Item1);
-		for (int i = 0; i < 2; i++)
-		{
-			Gear gear = EngineHost.CreatePrefab("Gear").AddComponent<Gear>();
-			gear.gearType = (Gear.GearType)i;
-			gear.setBonus = Gear.SetBonus.TRI_POLOSKI;
-			two.m_characterGearHandler.AttachGear(gear);
-		}
 		two.m_holding.isGMode = true;
 		Equal((true, 1f, Music(first).Item3), Music(second));
 		InRange(Music(first).Item3, 1000, 1100);
 		two.transform.position = Vector3.right * 5f;
-		RunFrames(1);
+		RunFor(1f);
 		second.get3DAttributes(out FMOD.ATTRIBUTES_3D at);
-		Equal(two.m_hip.transform.position.x, at.position.x);
+		Equal(two.m_hip.transform.position, new Vector3(at.position.x, at.position.y, at.position.z));
 
 		Press(KeyCode.G);
 		False(Music(first).Item1);
@@ -147,11 +147,12 @@ public class WorldTests
 		False(two.m_holding.isGMode || Music(second).Item1);
 		System.Func<int> time = () => SceneData.Get<int>(GangstaModeHandler.Instance, "m_soundTime");
 		int saved = time();
-		InRange(saved, 1000, 1200);
+		InRange(saved, 2000, 2200);
 		Press(KeyCode.G);
 		InRange(Music(first).Item3, saved, saved + 50);
 		Object.Destroy(two.gameObject);
 		RunFor(0.5f);
+		Equal(saved, time());
 		Object.Destroy(one.gameObject);
 		RunFrames(1);
 		False(Music(first).Item1);
@@ -184,6 +185,7 @@ public class WorldTests
 		}
 		Equal("14,24,34", shown());
 		handler.RemoveGloria(0);
+		handler.AddGloria(0);
 		Equal("24,34,-", shown());
 	}
 
@@ -194,8 +196,8 @@ public class WorldTests
 		SceneData.Box(null, "Ground", Vector3.up * -0.5f, new Vector3(100f, 1f, 100f), false);
 		GoToGround thing = Make<GoToGround>(Vector3.up * 5f);
 		thing.mask = ~0;
-		Make<NeedGroundPoint>(new Vector3(1f, 2f, 0f), thing.gameObject);
 		Make<NeedGroundPoint>(new Vector3(-1f, 4f, 0f), thing.gameObject);
+		Make<NeedGroundPoint>(new Vector3(1f, 2f, 0f), thing.gameObject);
 		Make<NeedGroundPoint>(new Vector3(500f, 1f, 0f), thing.gameObject);
 		thing.DoGoToGround();
 		Equal(1f, thing.transform.position.y, 3);
@@ -209,12 +211,12 @@ public class WorldTests
 	{
 		Offline();
 		GameObject map = new GameObject("Map");
-		map.AddComponent<Terrain>();
 		GameObject[] cells = new GameObject[25];
 		for (int i = 0; i < 25; i++)
 		{
 			cells[i] = SceneData.Child(map, "Cell", new Vector3(i / 5 * 256f, 0f, i % 5 * 256f));
 		}
+		cells[0].AddComponent<Terrain>();
 		System.Func<string> on = () => string.Concat(System.Array.ConvertAll(cells, c => c.activeSelf ? 1 : 0));
 		SoltanixStreaming streaming = Make<SoltanixStreaming>();
 		RunFrames(1);
@@ -264,7 +266,7 @@ public class WorldTests
 		DotDamage dot = self.gameObject.AddComponent<DotDamage>();
 		dot.mDmg = 5f;
 		dot.mForce = 10f;
-		dot.mRngTime = 0f;
+		dot.mRngTime = 0.5f;
 		Damagable[] targets = new Damagable[3];
 		for (int i = 0; i < 3; i++)
 		{
@@ -278,7 +280,9 @@ public class WorldTests
 		Equal((95f, 0f, 100f), (targets[0].CurrentHealth, targets[1].CurrentHealth, targets[2].CurrentHealth));
 		InRange(self.velocity.magnitude, 5f, 10f);
 		self.GetComponents<ConfigurableJoint>()[2].connectedBody = targets[2].GetComponent<Rigidbody>();
-		RunFor(1f);
+		RunFor(0.85f);
+		Equal(95f, targets[0].CurrentHealth);
+		RunFor(0.7f);
 		Equal((90f, 95f), (targets[0].CurrentHealth, targets[2].CurrentHealth));
 	}
 
@@ -339,6 +343,7 @@ public class WorldTests
 		Player player = Offline();
 		Make<AddForceToSkydivingPlayerAboveThisPoint>(Vector3.up * -10f).curve = AnimationCurve.Linear(0f, 0f, 20f, 2f);
 		Rigidbody[] rigs = { player.m_hip.GetComponent<Rigidbody>(), player.m_torso.GetComponent<Rigidbody>() };
+		rigs[0].mass = rigs[1].mass = 4f;
 		float[] dv = new float[2];
 		float[] h = new float[2];
 		for (int pass = 0; pass < 2; pass++)
@@ -391,6 +396,8 @@ public class WorldTests
 			text.text = texts[i];
 			RunFrames(3);
 			kicks[i] = text.transform.localScale.x - 1f;
+			RunFrames(15);
+			True(kicks[i] * (text.transform.localScale.x - 1f) <= 0f);
 			RunFor(3f);
 			Equal(1f, text.transform.localScale.x, 3);
 		}
