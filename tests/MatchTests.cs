@@ -195,7 +195,9 @@ public class MatchTests
 		Join(1, 1);
 		var r = Find(1);
 		object[] loot = { AmmoItem, 77 }, c = { 100f, V.zero, Q };
-		Run(4, E.ChunkEntry, B0, B2, (ushort)2, (ushort)2, P(0, 1), P(1, 1), loot, 5, V.one, loot, 6, V.one, 5, c, B1, NO, 6, c, NO, NO);
+		Func<(bool, bool)> w = () => (Get<GameObject>(r.NetworkPlayerHandler, "m_SpawnedWeapon") != null, Body(1).skyDiving.enabled);
+		Run(1, E.ChunkEntry, B0, B2, (ushort)2, (ushort)2, P(0, 1), P(1, 1), loot, 5, V.one, loot, 6, V.one, 5, c, B1, NO, 6, c, NO, NO);
+		for (int f = 0; f < 3; f++, F(1)) Equal((f > 1, f > 1), w());
 		var cars = Of<List<TABGCarClient>>("m_Cars");
 		var rp = Body(1);
 		Equal((GunItem, 50f, true, 5, 5, 3), (r.WeaponType, r.Health, r.IsDown, r.CurrentCar.CarIndex, Loot.Single().PickUpGun.m_quanitity, (int)r.PlayerState));
@@ -343,12 +345,13 @@ public class MatchTests
 		Started();
 		var r = Remote(1, 1);
 		r.ChangeWeaponType(GunItem);
+		H.LocalPlayer.ChangeWeaponType(777);
 		var root = new GameObject("Podiums");
 		for (int i = 0; i < 2; i++) Child(Child(root, "P", V.right * (50 + i)), "Name").AddComponent<TextMeshPro>();
 		root.AddComponent<ScorePodiumHandler>().Populate(new List<PC> { H.LocalPlayer, r });
-		F(4);
-		Equal(new[] { C.PlayerName.ToUpper(), "R1" }, root.GetComponentsInChildren<TextMeshPro>().Select(x => x.text));
 		var b = FindObjectsOfType<Player>().Where(x => x.transform.position.x >= 50f).OrderBy(x => x.transform.position.x).ToArray();
+		for (int f = 0; f < 4; f++, F(1)) Equal((false, f > 1), (In<Gun>(b[0]) != null, In<Gun>(b[1]) != null));
+		Equal(new[] { C.PlayerName.ToUpper(), "R1" }, root.GetComponentsInChildren<TextMeshPro>().Select(x => x.text));
 		True(b.Length == 2 && b.All(x => !x.GetComponent<HasControl>().hasControl) && b[0].isFriendly && !b[1].isFriendly);
 		Equal((EnemyMaterial, true), (In<Renderer>(b[1]).sharedMaterial, In<Gear>(b[1]) != null && In<Gun>(b[1]) != null));
 		Equal((2, 1, 1), (TeamWalls(1), TeamWalls(0), TeamWalls(2)));
