@@ -120,9 +120,8 @@ public class Inventory
 	}
 
 	/// <summary>
-	/// Takes every attachment off the weapon in the slot: each attachment that is an item goes back
-	/// into the inventory, and the attachment objects are removed from the weapon and destroyed.
-	/// The weapon itself stays in the slot.
+	/// Detaches every attachment from the weapon in the slot: they stay in the world where they are,
+	/// dropped with the weapon. The weapon itself stays in the slot.
 	/// </summary>
 	public void RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots slot)
 	{
@@ -137,14 +136,7 @@ public class Inventory
 			{
 				continue;
 			}
-			Pickup attachmentPickup = attachment.GetComponent<Pickup>();
-			if (attachmentPickup != null)
-			{
-				AddItem(attachmentPickup.m_itemIndex, Mathf.Max(1, attachmentPickup.m_quanitity));
-			}
-			// Unparented first, so the weapon no longer finds it before the destroy takes effect.
 			attachment.transform.SetParent(null);
-			Object.Destroy(attachment.gameObject);
 		}
 	}
 }

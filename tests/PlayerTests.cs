@@ -247,7 +247,7 @@ public class PlayerTests : IDisposable
 		Equal(EquipSlots.WeaponSlot01, p.m_weaponHandler.CurrentWeapon);
 		Equal(2f, p.GetComponent<RagdollHandler>().timeToFall, 3);
 		RunFrames(2);
-		True(d.dead && dies == 2 && d.health == 0f && second == null && third == null && first != null && !p.m_sitting.isSeated);
+		True(d.dead && dies == 2 && d.health == 0f && second == null && third == null && first != null && sight != null && !p.m_sitting.isSeated);
 		True(gear.GetGearInstance(GearType.ARMOR) == null && gear.GetGearInstance(GearType.HELMET) == null);
 		var lockout = Object.FindObjectOfType<UILockedOutScreen>().gameObject;
 		RunFor(1.9f);
