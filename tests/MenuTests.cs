@@ -311,7 +311,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void FailuresShowTheirTextsAndClearReadyAndWaiting()
+	public void FailuresShowTheirTextsAndClearReadyWaitingAndConnected()
 	{
 		Menu(() => LastRoom = "gone");
 		NotificationHandler.Instance.Answer(true);
@@ -330,11 +330,15 @@ public class MenuTests : IDisposable
 		EngineHost.RunFrames(2);
 		Assert.False(Get<bool>("m_WaitingForGame"));
 		Assert.DoesNotContain("(READY)", LobbyText);
+		Mode("Bomb");
+		EngineHost.RunFrames(2);
+		Assert.NotNull(Get<Coroutine>("m_WaitingCoroutine"));
+		Assert.Empty(EngineHost.Exceptions);
 		m_Menu.CreateRoom();
 		List<string> shown = Drain();
 		Assert.Equal(new[] { TEST_VERSION, REJOIN_FAILED, "Error Joining Server..." }, shown.Take(3));
 		Assert.StartsWith("Cannot Connect To", shown[3]);
-		Assert.Equal(SERVERS_BUSY, shown[4]);
+		Assert.Equal(new[] { STILL_CONNECTING_TO_MASTER, SERVERS_BUSY }, shown.Skip(4));
 	}
 
 	[Fact]

@@ -1495,7 +1495,7 @@ namespace Landfall.Network
         #endregion
 
         /// <summary>
-        /// A failed lobby connection clears ready state and waiting so the player can search again.
+        /// A failed lobby connection clears ready state, waiting and the connected flag so the player can search again.
         /// </summary>
         private void OnConnectionFailed(ConnectionError error)
         {
@@ -1504,6 +1504,7 @@ namespace Landfall.Network
             GlobalCanvasSingleton.Instance.UIMessageBox.QueueMessage(errorMessage);
             m_SteamLobby.ReadyUp(false);
             m_WaitingForGame = false;
+            m_Connected = false;
         }
 
         private string GetErrorMesssage(ConnectionError e)
