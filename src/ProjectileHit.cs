@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Checks the path the projectile moved each frame. The first collider outside the shooter and the
-/// ignored roots is hit: an owned projectile damages what it hit and tells the shooter, then the
-/// projectile is removed. The gun sets the fields after spawning, so they are read at hit time.
+/// ignored roots is hit: an owned projectile damages what it hit, naming its network owner, and tells
+/// the shooter, then the projectile is removed. The gun sets the fields after spawning, so they are read at hit time.
 /// </summary>
 public class ProjectileHit : MonoBehaviour
 {
@@ -65,15 +65,16 @@ public class ProjectileHit : MonoBehaviour
 		{
 			Damagable damagable = hit.collider.GetComponentInParent<Damagable>();
 			PlayerDeath playerDeath = hit.collider.GetComponentInParent<PlayerDeath>();
+			NetworkOwner owner = GetComponentInParent<NetworkOwner>();
 			if (damagable)
 			{
 				damagable.TakeDamage(direction * damage, hit.point);
 			}
 			else if (playerDeath)
 			{
-				playerDeath.TakeDamage(direction * damage, hit.point);
+				playerDeath.TakeDamage(direction * damage, hit.point, netOwner: owner ? new InternalNetworkOwner(owner.OwnerIndex) : null);
 			}
-			Player shooter = gunThatShotMe.GetComponentInParent<Player>();
+			Player shooter = Player.GetNetWorkOwner(transform.root.gameObject);
 			if ((damagable || playerDeath) && shooter && shooter.m_player2dSFX)
 			{
 				shooter.m_player2dSFX.hitmarkAction?.Invoke(hit.point, damage, 1f, damagable, healingMultiplier);

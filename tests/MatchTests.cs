@@ -280,6 +280,26 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void HitsOnOtherPlayersReachTheServer()
+	{
+		Started();
+		Spawn(0, 0f, 90f);
+		var r = Remote(1, 1);
+		Remote(2, 1);
+		World.GiveGun(Me, 60);
+		Arm(r);
+		RunFor(1f);
+		Send(E.PlayerUpdate, B2, Full(1, new V(10f, 1.6f, 0f), 0), Full(2, new V(30f, 1.6f, 0f), 0), B0);
+		Run(1, E.PlayerFire, B1, (byte)3, 0, new V(28f, 1.6f, 0f), new object[] { 0f, .7071f, 0f, .7071f });
+		World.Press(KeyCode.Mouse0);
+		F(3);
+		var hit = Sent(208).Single();
+		Func<int, float> f = k => BitConverter.ToSingle(hit, k);
+		Equal((B1, 100f - Body(1).GetComponent<PlayerDeath>().health), (hit[0], new V(f(1), f(5), f(9)).magnitude));
+		True(FindObjectOfType<ProjectileHit>() == null && Body(2).GetComponent<PlayerDeath>().health == 100f);
+	}
+
+	[Fact]
 	public void ProjectileSyncIsRelayed()
 	{
 		Started();

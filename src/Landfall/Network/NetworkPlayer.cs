@@ -9,7 +9,7 @@ namespace Landfall.Network
 	/// <summary>
 	/// Binds a player body to a TABGPlayerClient in a network match. The controlling client's body
 	/// sends its health, death and shots to the server; the other bodies replay what the server
-	/// tells about them.
+	/// tells about them, and send the hits the local player deals them.
 	/// </summary>
 	public class NetworkPlayer : MonoBehaviour
 	{
@@ -18,6 +18,7 @@ namespace Landfall.Network
 		private const byte GET_RIPT_DAWG = 204;
 		private const byte PLAYER_DIED = 205;
 		private const byte PLAYER_FIRE = 206;
+		private const byte PLAYER_HIT = 208;
 
 		/// <summary>
 		/// Health points regained per second while regenerating, and for how many seconds.
@@ -87,6 +88,8 @@ namespace Landfall.Network
 				rigIndex.Index = (byte)i;
 			}
 
+			m_PlayerDeath.IsNetownerTakeDamageAction -= SendHit;
+			m_PlayerDeath.IsNetownerTakeDamageAction += SendHit;
 			if (local && !m_HooksAdded)
 			{
 				m_HooksAdded = true;
@@ -286,6 +289,35 @@ namespace Landfall.Network
 				return;
 			}
 			m_Handler.SendRequest(PLAYER_DIED, new byte[] { Index });
+		}
+
+		/// <summary>
+		/// A hit the local player dealt to this body: this player's index, the damage, the hit
+		/// point, whether it was down damage and the hit rig's index (255 for none).
+		/// </summary>
+		private void SendHit(Vector3 damage, Vector3 hitPoint, bool downDamage, Rigidbody hitRig)
+		{
+			if (m_Handler == null)
+			{
+				return;
+			}
+			RigidBodyIndex rigIndex = hitRig ? hitRig.GetComponent<RigidBodyIndex>() : null;
+			using (MemoryStream stream = new MemoryStream())
+			{
+				using (BinaryWriter writer = new BinaryWriter(stream))
+				{
+					writer.Write(Index);
+					writer.Write(damage.x);
+					writer.Write(damage.y);
+					writer.Write(damage.z);
+					writer.Write(hitPoint.x);
+					writer.Write(hitPoint.y);
+					writer.Write(hitPoint.z);
+					writer.Write(downDamage);
+					writer.Write(rigIndex ? rigIndex.Index : byte.MaxValue);
+				}
+				m_Handler.SendRequest(PLAYER_HIT, stream.ToArray());
+			}
 		}
 
 		private void OnLocalDamaged(Vector3 damage, ForceWrapper wrapper, byte owner)
