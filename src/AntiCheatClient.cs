@@ -5,9 +5,10 @@ using UnityEngine;
 /// </summary>
 public static class AntiCheatClient
 {
-	static AntiCheatClient()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void ClearStatics()
 	{
-		EngineHost.OnReset += () => Initialized = false;
+		Initialized = false;
 	}
 
 	public static bool Initialized { get; private set; }

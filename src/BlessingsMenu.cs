@@ -13,9 +13,10 @@ public class BlessingsMenu : MonoBehaviour
 	/// </summary>
 	public AltarReviveHandler Altar { get; private set; }
 
-	static BlessingsMenu()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void ClearStatics()
 	{
-		EngineHost.OnReset += () => IsOpen = false;
+		IsOpen = false;
 	}
 
 	public void Open(AltarReviveHandler altar)

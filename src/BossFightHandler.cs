@@ -8,8 +8,9 @@ public static class BossFightHandler
 {
 	public static bool IN_BOSS_FIGHT;
 
-	static BossFightHandler()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void ClearStatics()
 	{
-		EngineHost.OnReset += () => IN_BOSS_FIGHT = false;
+		IN_BOSS_FIGHT = false;
 	}
 }

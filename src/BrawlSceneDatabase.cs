@@ -11,9 +11,10 @@ public class BrawlSceneDatabase
 
 	private List<string> m_Scenes = new List<string> { "Brawl" };
 
-	static BrawlSceneDatabase()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void DropInstance()
 	{
-		EngineHost.OnReset += () => s_Instance = null;
+		s_Instance = null;
 	}
 
 	public static BrawlSceneDatabase Instance

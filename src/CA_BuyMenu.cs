@@ -8,8 +8,9 @@ public class CA_BuyMenu : MonoBehaviour
 {
 	public static bool IsOpen;
 
-	static CA_BuyMenu()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void ClearStatics()
 	{
-		EngineHost.OnReset += () => IsOpen = false;
+		IsOpen = false;
 	}
 }

@@ -32,11 +32,7 @@ public class InventoryUI : MonoBehaviour
 
 	public int RepaintCount { get; private set; }
 
-	static InventoryUI()
-	{
-		EngineHost.OnReset += ClearStatics;
-	}
-
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
 	private static void ClearStatics()
 	{
 		instance = null;

@@ -18,7 +18,6 @@ public class LootDatabase
 			if (m_instance == null)
 			{
 				m_instance = new LootDatabase();
-				EngineHost.OnReset += m_instance.Clear;
 			}
 			return m_instance;
 		}
@@ -51,8 +50,9 @@ public class LootDatabase
 		return null;
 	}
 
-	private void Clear()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void Clear()
 	{
-		m_entries.Clear();
+		m_instance?.m_entries.Clear();
 	}
 }

@@ -8,8 +8,9 @@ public class Minigame_Healing : MonoBehaviour
 {
 	public static bool isHealing;
 
-	static Minigame_Healing()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void ClearStatics()
 	{
-		EngineHost.OnReset += () => isHealing = false;
+		isHealing = false;
 	}
 }

@@ -72,15 +72,14 @@ public static class TABGInput
 				if (m_instance == null)
 				{
 					m_instance = new PlayerActions();
-					EngineHost.OnReset += DropInstance;
 				}
 				return m_instance;
 			}
 		}
 
+		[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
 		private static void DropInstance()
 		{
-			EngineHost.OnReset -= DropInstance;
 			m_instance = null;
 		}
 

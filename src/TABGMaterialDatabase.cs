@@ -19,7 +19,6 @@ public class TABGMaterialDatabase
 			if (m_instance == null)
 			{
 				m_instance = new TABGMaterialDatabase();
-				EngineHost.OnReset += m_instance.Clear;
 			}
 			return m_instance;
 		}
@@ -44,8 +43,9 @@ public class TABGMaterialDatabase
 		return null;
 	}
 
-	private void Clear()
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+	private static void Clear()
 	{
-		m_rarityMaterials.Clear();
+		m_instance?.m_rarityMaterials.Clear();
 	}
 }

@@ -10,9 +10,10 @@ namespace Landfall.Network
 	{
 		public static bool isMiniMap;
 
-		static MapHandler()
+		[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+		private static void ClearStatics()
 		{
-			EngineHost.OnReset += () => isMiniMap = false;
+			isMiniMap = false;
 		}
 	}
 }

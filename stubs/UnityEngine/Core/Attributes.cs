@@ -1,5 +1,5 @@
-// Stand-in for the engine (UnityEngine), headless: the inspector and serialization attributes the scripts carry. They
-// only mark code; nothing reads them.
+// Stand-in for the engine (UnityEngine), headless: the inspector, serialization and start-up attributes the scripts
+// carry. They only mark code; only RuntimeInitializeOnLoadMethod is read (by EngineHost.Reset).
 using System;
 
 namespace UnityEngine
@@ -19,5 +19,27 @@ namespace UnityEngine
 		public HeaderAttribute(string header)
 		{
 		}
+	}
+
+	public enum RuntimeInitializeLoadType
+	{
+		AfterSceneLoad = 0,
+		SubsystemRegistration = 4
+	}
+
+	/// <summary>Marks a static method the engine calls at start-up; EngineHost.Reset calls the SubsystemRegistration ones.</summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	public class RuntimeInitializeOnLoadMethodAttribute : Attribute
+	{
+		public RuntimeInitializeOnLoadMethodAttribute() : this(RuntimeInitializeLoadType.AfterSceneLoad)
+		{
+		}
+
+		public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
+		{
+			this.loadType = loadType;
+		}
+
+		public RuntimeInitializeLoadType loadType { get; private set; }
 	}
 }

@@ -105,7 +105,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Destroys everything (scene, kept objects, prefabs) and clears the clock, input, PlayerPrefs, scenes,
-		/// physics, logs and exceptions; then raises OnReset.</summary>
+		/// physics, logs and exceptions; then calls the SubsystemRegistration [RuntimeInitializeOnLoadMethod] methods and
+		/// raises OnReset.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -133,12 +134,40 @@ namespace UnityEngine
 			Cursor.visible = true;
 			SceneManager.s_Active = new Scene(string.Empty, -1);
 			Physics.ResetState();
+			RunSubsystemRegistration();
 			if (OnReset != null)
 			{
 				OnReset();
 			}
 			Exceptions.Clear();
 			Debug.Messages.Clear();
+		}
+
+		/// <summary>Like the engine at start-up: calls each static, parameterless method marked
+		/// [RuntimeInitializeOnLoadMethod(SubsystemRegistration)] in the loaded assemblies that use the engine (one not yet
+		/// loaded still has its statics at their defaults).</summary>
+		private static void RunSubsystemRegistration()
+		{
+			string engine = typeof(EngineHost).Assembly.GetName().Name;
+			BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (assembly.IsDynamic || !Array.Exists(assembly.GetReferencedAssemblies(), a => a.Name == engine))
+				{
+					continue;
+				}
+				foreach (Type type in assembly.GetTypes())
+				{
+					foreach (MethodInfo m in type.GetMethods(statics))
+					{
+						RuntimeInitializeOnLoadMethodAttribute a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+						if (a != null && a.loadType == RuntimeInitializeLoadType.SubsystemRegistration && m.GetParameters().Length == 0)
+						{
+							m.Invoke(null, null);
+						}
+					}
+				}
+			}
 		}
 
 		public static void RegisterScene(string name, int buildIndex, Action build)
