@@ -215,6 +215,10 @@ public class Gun : TABGWeapon
             }
             shootPositions = newShootPositions;
         }
+        else
+        {
+            shootPositions = new Transform[] { GetComponentInChildren<ShootPosition>(true).transform };
+        }
 
         // A scope needs its rail shown, so an inactive Railing is searched for and enabled.
         if (GetComponentInChildren<ScopeADS>())
@@ -227,8 +231,7 @@ public class Gun : TABGWeapon
         }
 
         attachment = GetComponentInChildren<AttachmentStats>();
-        // Without an AttachmentStats the multipliers keep their previous values, and
-        // healingMultiplierr keeps its default of 0.
+        // Without an AttachmentStats the gun is bare again: multipliers 1, healing 0.
         if (attachment)
         {
             damageMultiplier = attachment.damageMultiplier;
@@ -239,6 +242,12 @@ public class Gun : TABGWeapon
             recoil.hiddenMultiplier = attachment.recoilMultiplier;
             healingMultiplierr = attachment.healingMultiplier;
             supressed = attachment.suppressor;
+        }
+        else
+        {
+            damageMultiplier = bulletSizeMultiplier = spreadMultiplier = fireRateMultiplier = bulletSpeedMultiplier = recoil.hiddenMultiplier = 1;
+            healingMultiplierr = 0;
+            supressed = false;
         }
     }
 

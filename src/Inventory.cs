@@ -121,7 +121,7 @@ public class Inventory
 
 	/// <summary>
 	/// Detaches every attachment from the weapon in the slot: they stay in the world where they are,
-	/// dropped with the weapon. The weapon itself stays in the slot.
+	/// dropped with the weapon. The weapon itself stays in the slot; a gun fires bare again.
 	/// </summary>
 	public void RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots slot)
 	{
@@ -137,6 +137,11 @@ public class Inventory
 				continue;
 			}
 			attachment.transform.SetParent(null);
+		}
+		Gun gun = weapon.GetComponent<Gun>();
+		if (gun != null)
+		{
+			gun.LookForAttachments();
 		}
 	}
 }

@@ -44,7 +44,8 @@ public class WeaponHandler : MonoBehaviour
 
 	/// <summary>
 	/// Puts the gun into a weapon slot of this player and holds it, on the look pivot (yRot) so it
-	/// aims where the player looks. An empty gun is reloaded from the inventory.
+	/// aims where the player looks, with its attachments' muzzles and stats. An empty gun is
+	/// reloaded from the inventory.
 	/// </summary>
 	public void Equip(Gun gun, Pickup.EquipSlots slot)
 	{
@@ -55,6 +56,7 @@ public class WeaponHandler : MonoBehaviour
 		m_player.m_inventory.SetEquipmentInSlot(slot, gun.GetComponent<Pickup>());
 		m_player.m_inventory.SetWeaponAmmo(slot, gun.bullets);
 		CurrentWeapon = slot;
+		gun.LookForAttachments();
 		if (gun.bullets == 0)
 		{
 			gun.ReloadGun();

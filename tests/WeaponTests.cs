@@ -104,7 +104,6 @@ public class WeaponTests
 			stats.damageMultiplier = 2f;
 			stats.bulletSpeedMultiplier = 1.5f;
 		});
-		gun.LookForAttachments();
 		m_player.stats.bulletSpeedMultiplier = 1.2f;
 		gun.ignoreFirstShotMultiplier = true;
 		int events = 0, actions = 0;
@@ -278,20 +277,18 @@ public class WeaponTests
 			SceneData.Child(barrel, "Right", new Vector3(0.2f, 0f, 1.5f)).AddComponent<AttachmentShootPosition>();
 			SceneData.Child(barrel, "Scope").AddComponent<ScopeADS>();
 		});
-		gun.LookForAttachments();
-		Step();
-		gun.LookForAttachments();
+		m_player.m_weaponHandler.Equip(gun, Pickup.EquipSlots.WeaponSlot01);
 		Step();
 
 		Vector3[] muzzles = gun.GetComponentsInChildren<AttachmentShootPosition>().Select(m => m.transform.position).ToArray();
 		Assert.Equal(muzzles, gun.GetComponentsInChildren<ParticleSystem>().Select(p => p.transform.position));
 		Assert.True(gun.GetComponentInChildren<Railing>().gameObject.activeSelf);
-		Object.Destroy(gun.GetComponentInChildren<AttachmentStats>());
-		Step();
-		gun.LookForAttachments();
 		Fire(gun);
 		Assert.Equal(2, m_shots.Count);
 		Assert.All(m_shots, s => Assert.Equal(150f, s.damage));
+		m_player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot01);
+		Fire(gun);
+		Assert.Equal((3, 50f), (m_shots.Count, m_shots[2].damage));
 	}
 
 	[Fact]
