@@ -27,15 +27,21 @@ public class Recoil : MonoBehaviour
 
 	private float m_currentKick;
 
+	private int m_kickFrame;
+
+	/// <summary>
+	/// The kick lands from the next frame on, so within the shot's frame the muzzle stays where the
+	/// round left from.
+	/// </summary>
 	public void AddRecoil(bool ads)
 	{
 		m_currentKick += kick * hiddenMultiplier * projectileMultiplier * (ads ? 0.5f : 1f);
-		transform.localRotation = Quaternion.Euler(-m_currentKick, 0f, 0f);
+		m_kickFrame = Time.frameCount;
 	}
 
 	private void Update()
 	{
-		if (m_currentKick <= 0f)
+		if (m_currentKick <= 0f || Time.frameCount == m_kickFrame)
 		{
 			return;
 		}

@@ -346,10 +346,19 @@ public class WeaponTests
 		gun.projectile = synced;
 		gun.networkSyncProjectile = true;
 		Fire(gun, net: w => wrapper = w);
-		Transform muzzle = gun.GetComponentInChildren<ShootPosition>().transform;
-		Assert.Equal((true, muzzle.position, muzzle.rotation), (wrapper.HasDirection, wrapper.Position, wrapper.Rotation));
+		Transform round = m_shots.Last().transform;
+		Assert.True(wrapper.HasDirection && wrapper.Position == round.position + round.forward * 0.05f && wrapper.Rotation == round.rotation);
 		Assert.Same(m_shots.Last().GetComponent<ProjectileSyncWatcher>(), wrapper.SyncWatcher);
 		Assert.True(wrapper.SyncWatcher.WatcherIndex < 0);
+		EngineHost.RunFor(1f);
+		Input.HoldKey(KeyCode.Mouse0);
+		Step();
+		Input.ReleaseKey(KeyCode.Mouse0);
+		Assert.Equal(Quaternion.identity, gun.transform.localRotation);
+		Step();
+		Assert.True((gun.transform.localRotation * Vector3.forward).y > 0.05f);
+		EngineHost.RunFor(1f);
+		Assert.Equal(Quaternion.identity, gun.transform.localRotation);
 		foreach (string name in new[] { "Rocket Launcher", "MGL" })
 		{
 			Prefabs.Gun.name = name;
