@@ -23,7 +23,6 @@ namespace UnityEngine
 
 	public enum RuntimeInitializeLoadType
 	{
-		AfterSceneLoad = 0,
 		SubsystemRegistration = 4
 	}
 
@@ -31,10 +30,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method)]
 	public class RuntimeInitializeOnLoadMethodAttribute : Attribute
 	{
-		public RuntimeInitializeOnLoadMethodAttribute() : this(RuntimeInitializeLoadType.AfterSceneLoad)
-		{
-		}
-
 		public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
 		{
 			this.loadType = loadType;
