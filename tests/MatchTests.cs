@@ -164,8 +164,11 @@ public class MatchTests
 		Equal((p, (byte)0x81, new Vector2(10f, 20f), true, V.forward), (r.PlayerPosition, r.MovementType, r.PlayerRotation, r.IsAiming, r.MovementDirection));
 		True(V.Distance(hip.position, p) < 0.5f && hip.GetComponent<Rigidbody>().velocity.y > 1f);
 		True(Me.transform.position.x < 1f && car.CarReference.transform.position.x == 9f);
-		Send(E.PlayerUpdate, B1, B1, B2, V.one, 45f, B0);
+		Func<Player, (float, float)> look = b => (Mathf.Round(b.xRot.eulerAngles.y), Mathf.Round(b.yRot.eulerAngles.x));
+		Equal((20f, 10f), look(Body(1)));
+		Send(E.PlayerUpdate, B2, B1, B2, V.one, 45f, B0, B2, V.one, 45f, B0);
 		Equal((V.one, new Vector2(10f, 45f)), (r.PlayerPosition, r.PlayerRotation));
+		Equal(((45f, 10f), (0f, 0f)), (look(Body(1)), look(Me)));
 		r.UpdateDrivingState(true, car);
 		for (int i = 0; i < 2; i++)
 		{

@@ -173,6 +173,19 @@ namespace Landfall.Network
 		}
 
 		/// <summary>
+		/// Turns a remote body's look pivots to the rotation (x pitch, y yaw, in degrees). The
+		/// controlling client turns its own body.
+		/// </summary>
+		public void UpdateRotation(Vector2 rotation)
+		{
+			if (m_Client == null || m_HasControl || !gameObject.activeInHierarchy)
+			{
+				return;
+			}
+			m_Player.LookAt(m_Player.m_head.transform.position + Quaternion.Euler(rotation.x, rotation.y, 0f) * Vector3.forward);
+		}
+
+		/// <summary>
 		/// Replays a remote player's shot through the gun it holds.
 		/// </summary>
 		public void UpdateFireState(FiringMode mode, ShootDirectionWrapper wrapper)

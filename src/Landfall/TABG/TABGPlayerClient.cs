@@ -133,6 +133,10 @@ namespace Landfall.TABG
 		public void UpdateRotation(Vector2 rotation)
 		{
 			PlayerRotation = rotation;
+			if (NetworkPlayerHandler != null)
+			{
+				NetworkPlayerHandler.UpdateRotation(rotation);
+			}
 		}
 
 		public void UpdateMovementDirection(Vector3 direction)
