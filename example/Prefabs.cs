@@ -5,7 +5,7 @@ using UnityEngine.PostProcessing;
 
 /// <summary>
 /// The prefabs the scenes use, built in code as the engine would load them: the player, a gun with
-/// its ammo and projectile, and the inventory UI. The items are registered in the loot table.
+/// its ammo and projectile, a car, and the inventory UI. The items are registered in the loot table.
 /// </summary>
 public static class Prefabs
 {
@@ -17,6 +17,7 @@ public static class Prefabs
 	public static GameObject Ammo { get; private set; }
 	public static GameObject Projectile { get; private set; }
 	public static GameObject InventoryUI { get; private set; }
+	public static GameObject Car { get; private set; }
 	public static Material EnemyMaterial { get; private set; }
 
 	public static void Build()
@@ -29,6 +30,7 @@ public static class Prefabs
 		ammoPickup.itemName = "Ammo";
 		Gun = BuildGun();
 		Player = BuildPlayer();
+		Car = BuildCar();
 		EnemyMaterial = new Material((Shader)null);
 		EnemyMaterial.name = "Enemy";
 		LootDatabase.Instance.AddEntry(GunItem, Gun);
@@ -53,6 +55,18 @@ public static class Prefabs
 		bullet.AddComponent<MoveTransform>().startForce = 300f;
 		bullet.AddComponent<RandomizeRotation>();
 		return bullet;
+	}
+
+	/// <summary>
+	/// A car with its body and two seats, the driver's first.
+	/// </summary>
+	private static GameObject BuildCar()
+	{
+		GameObject car = EngineHost.CreatePrefab("Car");
+		car.AddComponent<Car>().mainRig = car.AddComponent<Rigidbody>();
+		SceneData.Child(car, "DriverSeat").AddComponent<Seat>();
+		SceneData.Child(car, "PassengerSeat").AddComponent<Seat>();
+		return car;
 	}
 
 	private static GameObject BuildGun()

@@ -68,6 +68,7 @@ public static class Scenes
 		PhotonServerHandler handler = server.AddComponent<PhotonServerHandler>();
 		SceneData.Set(handler, "m_PlayerObject", Prefabs.Player);
 		SceneData.Set(handler, "m_enemyMaterial", Prefabs.EnemyMaterial);
+		SceneData.Set(handler, "m_CarObject", Prefabs.Car);
 		server.SetActive(true);
 	}
 

@@ -156,7 +156,7 @@ public class MatchTests
 	{
 		Started();
 		var r = Remote(1, 1);
-		Send(E.ChunkEntry, 0, (ushort)1, 5, 100f, V.zero, Q);
+		Send(E.ChunkEntry, 0, (ushort)1, 5, 100f, V.zero, Q, NO, NO);
 		var car = Of<List<TABGCarClient>>("m_Cars")[0];
 		var p = new V(4f, 2f, 4f);
 		Run(1, E.PlayerUpdate, B3, Full(9, p, 0), Full(0, p, 0), Full(1, p, 0x81), B1, 5, new V(9f, 0f, 0f), Q);
@@ -189,11 +189,6 @@ public class MatchTests
 	public void ChunkEventsPlaceAndDrop()
 	{
 		Started();
-		var cp = CreatePrefab("Car");
-		cp.AddComponent<Car>().mainRig = cp.AddComponent<Rigidbody>();
-		Child(cp, "Seat").AddComponent<Seat>();
-		Child(cp, "Seat").AddComponent<Seat>();
-		Set(H, "m_CarObject", cp);
 		LootDatabase.Instance.AddEntry(10, CreatePrefab("Bless").AddComponent<PublicInt>().gameObject);
 		Join(1, 1);
 		var r = Find(1);
@@ -206,7 +201,7 @@ public class MatchTests
 		Equal((GunItem, 50f, true, 5, 5, 3), (r.WeaponType, r.Health, r.IsDown, r.CurrentCar.CarIndex, Loot.Single().PickUpGun.m_quanitity, (int)r.PlayerState));
 		True(rp.skyDiving.enabled && rp.GetComponent<PlayerDeath>().isDown && rp.m_sitting.isSeated && r.IsDriving);
 		True(In<Gun>(rp) != null && In<Gear>(rp) != null);
-		Equal((false, true), (cars[0].CarReference.mainRig.isKinematic, cars[1].CarReference.mainRig.isKinematic));
+		Equal((false, true, 6), (cars[0].CarReference.mainRig.isKinematic, cars[1].CarReference.mainRig.isKinematic, cars[1].CarIndex));
 		H.HandleChunkEntry(Ev(B1, B1, 0, P(1, 99)));
 		Throws<System.IO.InvalidDataException>(() => H.HandleChunkEntry(Ev(B0, B1, 0, P(1, 99))));
 		Send(E.PlayerEnteredChunk, P(1, 0), 10, 3, 90, B1, 6, B1, NO);

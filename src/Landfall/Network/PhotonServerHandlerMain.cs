@@ -369,20 +369,7 @@ namespace Landfall.Network
 			{
 				return;
 			}
-			Car carObject;
-			if (m_CarObject != null)
-			{
-				carObject = Instantiate(m_CarObject, car.Position, car.Rotation).GetComponent<Car>();
-			}
-			else
-			{
-				GameObject go = new GameObject();
-				go.transform.position = car.Position;
-				go.transform.rotation = car.Rotation;
-				Rigidbody rig = go.AddComponent<Rigidbody>();
-				carObject = go.AddComponent<Car>();
-				carObject.mainRig = rig;
-			}
+			Car carObject = Instantiate(m_CarObject, car.Position, car.Rotation).GetComponent<Car>();
 			carObject.gameObject.name = "Car " + car.CarIndex;
 			car.UpdateObject(carObject);
 		}
