@@ -5,16 +5,19 @@ using UnityEngine.PostProcessing;
 
 /// <summary>
 /// The prefabs the scenes use, built in code as the engine would load them: the player, a gun with
-/// its ammo and projectile, a car, and the inventory UI. The items are registered in the loot table.
+/// its ammo and projectile, a soul, a car, and the inventory UI. The items are registered in the
+/// loot table.
 /// </summary>
 public static class Prefabs
 {
 	public const int GunItem = 1;
 	public const int AmmoItem = 2;
+	public const int SoulItem = 3;
 
 	public static GameObject Player { get; private set; }
 	public static GameObject Gun { get; private set; }
 	public static GameObject Ammo { get; private set; }
+	public static GameObject Soul { get; private set; }
 	public static GameObject Projectile { get; private set; }
 	public static GameObject InventoryUI { get; private set; }
 	public static GameObject Car { get; private set; }
@@ -24,17 +27,27 @@ public static class Prefabs
 	{
 		InventoryUI = BuildInventoryUI();
 		Projectile = BuildProjectile();
-		Ammo = EngineHost.CreatePrefab("Ammo");
-		Pickup ammoPickup = Ammo.AddComponent<Pickup>();
-		ammoPickup.m_itemIndex = AmmoItem;
-		ammoPickup.itemName = "Ammo";
+		Ammo = BuildItem("Ammo", AmmoItem);
+		Soul = BuildItem("Soul", SoulItem);
 		Gun = BuildGun();
 		Player = BuildPlayer();
 		Car = BuildCar();
 		EnemyMaterial = new Material((Shader)null);
 		EnemyMaterial.name = "Enemy";
 		LootDatabase.Instance.AddEntry(GunItem, Gun);
-		LootDatabase.Instance.AddEntry(AmmoItem, Ammo);
+	}
+
+	/// <summary>
+	/// A stackable item, listed in the loot table.
+	/// </summary>
+	private static GameObject BuildItem(string name, int itemIndex)
+	{
+		GameObject item = EngineHost.CreatePrefab(name);
+		Pickup pickup = item.AddComponent<Pickup>();
+		pickup.m_itemIndex = itemIndex;
+		pickup.itemName = name;
+		LootDatabase.Instance.AddEntry(itemIndex, item);
+		return item;
 	}
 
 	private static GameObject BuildInventoryUI()

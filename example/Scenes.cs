@@ -70,6 +70,7 @@ public static class Scenes
 		SceneData.Set(handler, "m_enemyMaterial", Prefabs.EnemyMaterial);
 		SceneData.Set(handler, "m_CarObject", Prefabs.Car);
 		server.SetActive(true);
+		SceneData.Set(new GameObject("ServerClient").AddComponent<ServerClient>(), "m_SoulPreset", Prefabs.Soul.GetComponent<Pickup>());
 	}
 
 	private static void BuildPlayground()

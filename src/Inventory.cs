@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Landfall.Network;
 using UnityEngine;
 
 /// <summary>
@@ -7,11 +8,6 @@ using UnityEngine;
 /// </summary>
 public class Inventory
 {
-	/// <summary>
-	/// Item index of a soul, the currency altars take.
-	/// </summary>
-	public const int SoulItemIndex = 999;
-
 	private Player m_owner;
 
 	private readonly Dictionary<int, int> m_items = new Dictionary<int, int>();
@@ -63,9 +59,18 @@ public class Inventory
 		return removed;
 	}
 
+	/// <summary>
+	/// Souls, the currency altars take, are the scene's soul item (ServerClient.SoulPickup); a
+	/// scene without a ServerClient has none.
+	/// </summary>
 	public int GetCountOfSoulsInInventory()
 	{
-		return HowManyExistsInInventoryOfType(SoulItemIndex);
+		ServerClient serverClient = Object.FindObjectOfType<ServerClient>();
+		if (serverClient == null)
+		{
+			return 0;
+		}
+		return HowManyExistsInInventoryOfType(serverClient.SoulPickup.m_itemIndex);
 	}
 
 	public int GetWeaponAmmo(Pickup.EquipSlots slot)

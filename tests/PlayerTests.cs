@@ -408,12 +408,14 @@ public class PlayerTests : IDisposable
 		var altar = SceneData.Box(null, "Altar", cam.position + cam.forward * 2f, Vector3.one, false).AddComponent<Altar>();
 		RunFrames(1);
 		Equal("YOU NEED SOULS TO USE THIS ALTAR!", altar.GetPrompt());
-		p.m_inventory.AddItem(Inventory.SoulItemIndex, 1);
+		Send(PhotonEventCode.PlayerLootRecieved, w => { w.Write((ushort)1); w.Write(Prefabs.SoulItem); w.Write(1); w.Write(0); });
 		Equal("PRESS [ E ] TO GET A BLESSING", altar.GetPrompt());
 		byte group = PhotonServerHandler.instance.LocalPlayer.GroupIndex;
 		Send(PhotonEventCode.PlayerJoined, w => { w.Write(new byte[] { 5, group }); w.Write("Mate"); w.Write(0); });
 		Send(PhotonEventCode.PlayerDied, w => w.Write((byte)5));
 		Equal("PRESS [ E ] TO SUMMON BACK YOUR FRIENDS", altar.GetPrompt());
+		Object.DestroyImmediate(Object.FindObjectOfType<ServerClient>());
+		Equal("YOU NEED SOULS TO USE THIS ALTAR!", altar.GetPrompt());
 		False(Player.IsInterface());
 		altar.transform.position += cam.forward * 2f;
 		World.Press(KeyCode.E);
