@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Checks the path the projectile moved each frame. The first collider outside the shooter and the
-/// ignored roots is hit: an owned projectile damages what it hit, naming its network owner, and tells
-/// the shooter, then the projectile is removed. The gun sets the fields after spawning, so they are read at hit time.
+/// ignored roots is hit: an owned projectile damages what it hit, naming its network owner, and
+/// tells the shooter, then the projectile is removed. The gun sets the fields after spawning, so
+/// they are read at hit time.
 /// </summary>
 public class ProjectileHit : MonoBehaviour
 {
