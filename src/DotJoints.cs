@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 /// <summary>
-/// Update scans the joints every frame and stops at the first connected body that has no Damagable.
+/// Update scans the joints every frame and stops at the first joint with no connected body or one that has no Damagable.
 /// </summary>
 public class DotJoints : MonoBehaviour
 {
@@ -18,7 +18,7 @@ public class DotJoints : MonoBehaviour
 		ConfigurableJoint[] components = GetComponents<ConfigurableJoint>();
 		foreach (ConfigurableJoint configurableJoint in components)
 		{
-			if ((UnityEngine.Object)configurableJoint.connectedBody.transform.GetComponent<Damagable>() == (UnityEngine.Object)null)
+			if (!configurableJoint.connectedBody || (UnityEngine.Object)configurableJoint.connectedBody.transform.GetComponent<Damagable>() == (UnityEngine.Object)null)
 			{
 				break;
 			}

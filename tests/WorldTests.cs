@@ -27,7 +27,7 @@ public class WorldTests
 
 	private static (bool, float, int) Music(EventInstance sound)
 	{
-		PLAYBACK_STATE state = 0;
+		PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
 		sound.getPlaybackState(ref state);
 		sound.getParameterValue("TRI_POLOSKI", out float tri);
 		sound.getTimelinePosition(out int time);
@@ -264,6 +264,7 @@ public class WorldTests
 		Clean();
 		Rigidbody self = Body(default);
 		DotDamage dot = self.gameObject.AddComponent<DotDamage>();
+		self.gameObject.AddComponent<DotJoints>();
 		dot.mDmg = 5f;
 		dot.mForce = 10f;
 		dot.mRngTime = 0.5f;
@@ -284,6 +285,7 @@ public class WorldTests
 		Equal(95f, targets[0].CurrentHealth);
 		RunFor(0.7f);
 		Equal((90f, 95f), (targets[0].CurrentHealth, targets[2].CurrentHealth));
+		Empty(Exceptions);
 	}
 
 	[Fact]
