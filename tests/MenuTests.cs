@@ -162,10 +162,8 @@ public class MenuTests : IDisposable
 		Assert.Null(Get<int[]>("m_regionPings"));
 		Assert.Contains("Has saved matchmode: SQUAD", Debug.Messages);
 		PhotonLoadBalancingClient client = Client;
-		m_Menu.SetRegion("Test");
-		regions.value = 1;
-		Assert.Same(client, Client);
 		PlayerPrefs.DeleteKey(TABGKeys.REGION_KEY);
+		m_Menu.SetRegion("Test");
 		regions.value = 1;
 		Assert.NotSame(client, Client);
 		Assert.Equal("Test", PlayerPrefs.GetString(TABGKeys.REGION_KEY));
@@ -211,7 +209,8 @@ public class MenuTests : IDisposable
 			m_Server.Rooms.Add(new StandInRoom("brawl", Props(GameMode.Brawl)));
 			m_Server.Rooms.Add(new StandInRoom("solo", Props(GameMode.BattleRoyale, MatchMode.SOLO)));
 			m_Server.Rooms.Add(new StandInRoom("royale", Props(GameMode.BattleRoyale)));
-		}, false);
+		});
+		m_Menu.ForceJoinRoom("none");
 		m_Menu.StartGame();
 		m_Menu.StartGame();
 		Until(() => Client.CurrentRoom != null);

@@ -177,12 +177,12 @@ namespace Landfall.Network
 
             m_MatchmakingSettings.FillUpSquad = true;
 
-            m_MatchmakingSettings.MatchMode = MatchMode.SOLO;
+            m_MatchmakingSettings.MatchMode = (MatchMode)Enum.Parse(typeof(MatchMode), PlayerPrefs.GetString(TABGKeys.MATCHMODE_KEY, MatchMode.SOLO.ToString()));
             m_MatchmakingSettings.GameMode = GameMode.BattleRoyale;
             // Defaults to the first declared Region until a saved or pinged region replaces it.
             m_currentRegion = (Region)Enum.GetValues(typeof(Region)).GetValue(0);
 
-            // SOLO starts hidden from the dropdown; the current mode falls back to the first
+            // SOLO starts hidden from the dropdown; a saved or default SOLO falls back to the first
             // remaining option.
             ExcludeMatchModeFromDropDown(MatchMode.SOLO);
 
@@ -248,6 +248,8 @@ namespace Landfall.Network
             // The enum value is used as the dropdown index, which assumes dropdown order matches
             // the Region enum order.
             m_RegionDropdown.value = (int)r;
+            // An unchanged value fires no RegionSwitch, so the flag is cleared here as well.
+            m_DontRegionCallback = false;
         }
 
         #region PING REGIONS
@@ -629,9 +631,8 @@ namespace Landfall.Network
                         // Casting the name index to MatchMode assumes the enum values are 0, 1, 2
                         // in declared order.
                         m_MatchmakingSettings.MatchMode = (MatchMode)(byte)i;
-                        // The index is from the full enum list, which can differ from the dropdown
-                        // after exclusions.
-                        m_MatchModeDropdown.value = i;
+                        // Selected by option text, since exclusions shift the dropdown indices.
+                        SetMatchMode(m_MatchmakingSettings.MatchMode);
                         m_MatchModeDropdown.RefreshShownValue();
                         break;
                     }
@@ -646,6 +647,7 @@ namespace Landfall.Network
             if (!PlayerPrefs.HasKey(TABGKeys.AUTO_REGION_KEY))
             {
                 RefreshRegionIP();
+                m_RegionDropdown.onValueChanged.AddListener(RegionSwitch);
                 PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
                 PlayerPrefs.Save();
                 return;
@@ -667,7 +669,7 @@ namespace Landfall.Network
             }
 
             // The listener is attached only after restoring the saved value so restoring does not
-            // trigger a reconnect; on the first-run path it is not attached here.
+            // trigger a reconnect.
             m_RegionDropdown.onValueChanged.AddListener(RegionSwitch);
         }
 
@@ -1004,7 +1006,7 @@ namespace Landfall.Network
         }
 
         /// <summary>
-        /// If not in the lobby yet, retries itself once connected or after 10 seconds;
+        /// If not in the lobby yet, retries itself once in the lobby or after 10 seconds;
         /// m_WaitingForGame blocks repeated searches.
         /// </summary>
         public void StartGame()
@@ -1020,7 +1022,7 @@ namespace Landfall.Network
                 {
                     StopCoroutine(m_WaitingCoroutine);
                 }
-                m_WaitingCoroutine = StartCoroutine(WaitForThen(IsConnected, StartGame));
+                m_WaitingCoroutine = StartCoroutine(WaitForThen(() => Client.State == ClientState.JoinedLobby, StartGame));
                 return;
             }
             m_WaitingForGame = true;
