@@ -125,6 +125,11 @@ namespace Steamworks
 			return callback;
 		}
 
+		public void Dispose()
+		{
+			SteamStandIn.Callbacks.Remove(this);
+		}
+
 		internal static void Dispatch(T param)
 		{
 			List<object> registered = new List<object>(SteamStandIn.Callbacks);

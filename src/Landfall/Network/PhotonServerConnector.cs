@@ -790,6 +790,11 @@ namespace Landfall.Network
             }
         }
 
+        private void OnDestroy()
+        {
+            m_TicketResponseCallback.Dispose();
+        }
+
         public void TryConnect(string region, Action callback = null)
         {
             m_currentRegion = (Region)Enum.Parse(typeof(Region), region);
