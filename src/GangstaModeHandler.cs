@@ -78,6 +78,7 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 				m_soundInfos[i].m_soundInstance.getTimelinePosition(out m_soundTime);
 			}
 			m_soundInfos[i].m_soundInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+			m_soundInfos[i].m_soundInstance.release();
 			// Breaks right after removing, so the shifted list is never walked again.
 			m_soundInfos.RemoveAt(i);
 			break;

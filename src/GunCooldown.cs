@@ -19,7 +19,7 @@ public class GunCooldown : MonoBehaviour
 		gun.AddShootAction(Fire);
 		text = GetComponent<TextMeshPro>();
 
-		if (!holdable.m_player) return;
+		if (!holdable || !holdable.m_player) return;
 		// Restores the cooldown from the saved last shot; with none saved, -10 counts as shot ten
 		// seconds before time zero.
 		gun.counter = Time.time - holdable.m_player.LoadFloat(pickup.itemName, -10f);
@@ -44,7 +44,7 @@ public class GunCooldown : MonoBehaviour
 	/// </summary>
 	void Fire()
 	{
-		if(holdable.m_player)
+		if(holdable && holdable.m_player)
 			holdable.m_player.SaveFloat(pickup.itemName, Time.time);
 	}
 }

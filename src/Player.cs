@@ -327,7 +327,7 @@ public class Player : MonoBehaviour
             // The inventory UI is created once per scene and never in the main menu.
             if(Application.loadedLevelName != "MainMenu" && InventoryUI.instance == null)
             {
-                Instantiate(m_inventoryPrefab);
+                m_SpawnedInventory = Instantiate(m_inventoryPrefab);
             }
         }
     }

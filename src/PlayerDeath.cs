@@ -70,7 +70,7 @@ public class PlayerDeath : MonoBehaviour
 
     public void ShowScreenHealing(float healing)
     {
-        if (this.healingPart != null && hasControll)
+        if (this.healingPart != null && (bool)hasControll && hasControll.hasControl)
         {
             this.healingPart.Emit((int)healing * 2);
         }

@@ -55,6 +55,7 @@ namespace FMOD.Studio
 			public float Since;
 			public Dictionary<string, float> Parameters = new Dictionary<string, float>();
 			public ATTRIBUTES_3D Attributes;
+			public bool Released;
 
 			public int CurrentPosition()
 			{
@@ -81,7 +82,7 @@ namespace FMOD.Studio
 
 		public bool isValid()
 		{
-			return m_State != null;
+			return m_State != null && !m_State.Released;
 		}
 
 		// Starts from the current timeline position (0 after a stop unless set since).
@@ -106,6 +107,17 @@ namespace FMOD.Studio
 			}
 			m_State.Playing = false;
 			m_State.Position = 0;
+			return RESULT.OK;
+		}
+
+		// Frees the instance: no handle to it is valid afterwards.
+		public RESULT release()
+		{
+			if (!isValid())
+			{
+				return RESULT.ERR_INVALID_HANDLE;
+			}
+			m_State.Released = true;
 			return RESULT.OK;
 		}
 
