@@ -39,7 +39,7 @@ public class AddForceToSkydivingPlayerAboveThisPoint : MonoBehaviour
 		for (int i = 0; i < m_rigidbodies.Count; i++)
 		{
 			Rigidbody rigidbody = m_rigidbodies[i];
-			if ((bool)rigidbody)
+			if (rigidbody)
 			{
 				// The curve is read at each body's height above this object. A body at 110 over an
 				// object at 100 reads it at 10, and that value times 25 gives the lift.

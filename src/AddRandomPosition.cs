@@ -9,7 +9,7 @@ public class AddRandomPosition : MonoBehaviour
 	private void Start()
 	{
 		// Destroy only takes effect at the end of the frame, so the offset below still applies.
-		if ((UnityEngine.Object)PhysicsPlacer.instance == (UnityEngine.Object)null || !PhysicsPlacer.instance.allowHousePhysicsSpawn)
+		if (PhysicsPlacer.instance == null || !PhysicsPlacer.instance.allowHousePhysicsSpawn)
 		{
 			if (disableIfNoPlacer)
 			{

@@ -18,7 +18,7 @@ public class DotJoints : MonoBehaviour
 		ConfigurableJoint[] components = GetComponents<ConfigurableJoint>();
 		foreach (ConfigurableJoint configurableJoint in components)
 		{
-			if (!configurableJoint.connectedBody || (UnityEngine.Object)configurableJoint.connectedBody.transform.GetComponent<Damagable>() == (UnityEngine.Object)null)
+			if (!configurableJoint.connectedBody || configurableJoint.connectedBody.transform.GetComponent<Damagable>() == null)
 			{
 				break;
 			}

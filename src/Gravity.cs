@@ -21,7 +21,7 @@ public class Gravity : MonoBehaviour
 		for (int i = 0; i < m_rigidbodies.Count; i++)
 		{
 			Rigidbody rigidbody = m_rigidbodies[i];
-			if ((bool)rigidbody)
+			if (rigidbody)
 			{
 				rigidbody.AddForce(Vector3.up * -extraGravity, ForceMode.Acceleration);
 			}

@@ -34,7 +34,7 @@ public class MakeSureIDontGoThroughThings : MonoBehaviour
 			{
 				position = m_lastPosition;
 				base.transform.position = position;
-				if ((bool)m_rigidbody)
+				if (m_rigidbody)
 				{
 					m_rigidbody.velocity = Vector3.zero;
 				}

@@ -353,7 +353,7 @@ public class Player : MonoBehaviour
         // Does nothing unless an AssignAllStreamers exists in the scene; then the torso turns
         // kinematic and gravity is switched off.
         AssignAllStreamers assignAllStreamers = UnityEngine.Object.FindObjectOfType<AssignAllStreamers>();
-        if ((bool)assignAllStreamers)
+        if (assignAllStreamers)
         {
             assignAllStreamers.AssignToStreamer(m_hip.transform);
             this.Torso.GetComponent<Rigidbody>().isKinematic = true;

@@ -30,7 +30,7 @@ public class PlayerDeath : MonoBehaviour
         m_IsNetworkMatch = PhotonServerConnector.IsNetworkMatch;
         Player2dSFX player2dSFX = base.GetComponentInChildren<Player2dSFX>();
         if (player2dSFX)
-            player2dSFX.hitmarkAction += (Action<Vector3, float, float, Damagable, float>)this.DoDamage;
+            player2dSFX.hitmarkAction += this.DoDamage;
         this.sitting = base.GetComponent<Sitting>();
         this.damageEffects = base.GetComponent<DamageEffects>();
         this.ragdoll = base.GetComponent<RagdollHandler>();
@@ -70,7 +70,7 @@ public class PlayerDeath : MonoBehaviour
 
     public void ShowScreenHealing(float healing)
     {
-        if (this.healingPart != null && (bool)hasControll && hasControll.hasControl)
+        if (this.healingPart != null && hasControll && hasControll.hasControl)
         {
             this.healingPart.Emit((int)healing * 2);
         }
@@ -118,14 +118,14 @@ public class PlayerDeath : MonoBehaviour
             if (this.health <= 0f && !m_IsNetworkMatch)
             {
                 this.Kill(true);
-                if ((bool)this.m_netPlayer)
+                if (this.m_netPlayer)
                 {
                     this.m_netPlayer.DieLocal();
                 }
             }
         }
         // Regeneration only on the local player: every second it heals regenerationAdd points.
-        if ((bool)player && this.player == Player.localPlayer && this.player.stats.regenerationAdd > 0f)
+        if (player && this.player == Player.localPlayer && this.player.stats.regenerationAdd > 0f)
         {
             this.regCounter += Time.deltaTime;
             if (this.regCounter > 1f)
@@ -194,13 +194,13 @@ public class PlayerDeath : MonoBehaviour
                     return;
                 }
             }
-            if ((bool)this.shake)
+            if (this.shake)
             {
                 this.shake.AddShakeWorld(damage * 0.2f, 0.7f, Vector3.zero, 1f);
             }
-            if (downDamage && (bool)hasControll && hasControll.hasControl)
+            if (downDamage && hasControll && hasControll.hasControl)
             {
-                if ((bool)m_downedEffect)
+                if (m_downedEffect)
                     m_downedEffect.Pulse();
                 if (this.hasControll.hasControl)
                 {
@@ -216,7 +216,7 @@ public class PlayerDeath : MonoBehaviour
                         this.damageEffects.TakeDamage(damage, false);
                     }
                 }
-                if ((bool)this.SFX)
+                if (this.SFX)
                 {
                     this.SFX.TakeDamage();
                 }
@@ -245,7 +245,7 @@ public class PlayerDeath : MonoBehaviour
         // next one kills.
         if (this.health <= 0f)
         {
-            if ((bool)this.SFX)
+            if (this.SFX)
             {
                 this.SFX.PlayHeartBeat();
             }
@@ -326,17 +326,17 @@ public class PlayerDeath : MonoBehaviour
             DieActionWithPlayer.Invoke(player);
         }
         GameObject primaryWeapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot01);
-        if ((bool)primaryWeapon)
+        if (primaryWeapon)
         {
             UnityEngine.Object.Destroy(primaryWeapon);
         }
         primaryWeapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot02);
-        if ((bool)primaryWeapon)
+        if (primaryWeapon)
         {
             UnityEngine.Object.Destroy(primaryWeapon);
         }
         primaryWeapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot03);
-        if ((bool)primaryWeapon)
+        if (primaryWeapon)
         {
             UnityEngine.Object.Destroy(primaryWeapon);
         }
@@ -346,7 +346,7 @@ public class PlayerDeath : MonoBehaviour
         if (this.player == Player.localPlayer)
         {
             this.damageEffects.TakeDamage(Vector3.up * 50f, true);
-            if ((bool)this.SFX)
+            if (this.SFX)
             {
                 this.SFX.TakeDamage();
                 this.SFX.Die();
@@ -370,7 +370,7 @@ public class PlayerDeath : MonoBehaviour
             return;
         m_iDiedThisFrame = true;
         StartCoroutine(DontDieWhenDeadBecauseHealthShit());
-        if ((bool)player && (bool)player.m_holding)
+        if (player && player.m_holding)
         {
             player.m_holding.isGMode = false;
         }
@@ -398,10 +398,10 @@ public class PlayerDeath : MonoBehaviour
             InventoryUI.SetState(false);
             // With living teammates, or offline, the first weapon slot is dropped with its
             // attachments and then selected.
-            if (((bool)this.m_netPlayer && this.m_netPlayer.GetVeryAliveTeamMateCount() > 0) || !PhotonServerConnector.IsNetworkMatch)
+            if ((this.m_netPlayer && this.m_netPlayer.GetVeryAliveTeamMateCount() > 0) || !PhotonServerConnector.IsNetworkMatch)
             {
                 Pickup equipmentInSlot = this.player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
-                if ((bool)equipmentInSlot)
+                if (equipmentInSlot)
                 {
                     this.player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot01);
                     this.player.m_interactionHandler.Drop(equipmentInSlot.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot01, false, false);
@@ -412,7 +412,7 @@ public class PlayerDeath : MonoBehaviour
         this.isDown = true;
         this.ragdoll.Fall(2f);
         // A downed player with living teammates in a match gets 300 health as a bleed-out pool.
-        if (PhotonServerConnector.IsNetworkMatch && (bool)m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0 && PhotonServerConnector.IsNetworkMatch)
+        if (PhotonServerConnector.IsNetworkMatch && m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0 && PhotonServerConnector.IsNetworkMatch)
         {
             this.health = 300f;
         }
@@ -439,7 +439,7 @@ public class PlayerDeath : MonoBehaviour
         if (this.hasControll.hasControl || this.hasControll.hasVisualControl)
         {
             this.damageEffects.TakeDamage(vector, false);
-            if ((bool)this.SFX)
+            if (this.SFX)
             {
                 this.SFX.TakeDamage();
             }

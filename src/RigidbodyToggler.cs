@@ -19,7 +19,7 @@ public class RigidbodyToggler : MonoBehaviour
 		List<Rigidbody> rigs = base.transform.root.GetComponent<RigidbodyHolder>().AllRigs;
 		for (int i = 0; i < rigs.Count; i++)
 		{
-			if ((bool)rigs[i])
+			if (rigs[i])
 			{
 				rigs[i].mass *= factor;
 			}

@@ -29,10 +29,10 @@ public class SoltanixStreaming : MonoBehaviour
 
 	private void Update()
 	{
-		if ((UnityEngine.Object)m_camera == (UnityEngine.Object)null)
+		if (m_camera == null)
 		{
 			m_camera = Player.localPlayer?.m_playerCamera?.transform;
-			if ((UnityEngine.Object)m_camera == (UnityEngine.Object)null)
+			if (m_camera == null)
 			{
 				return;
 			}
@@ -55,12 +55,12 @@ public class SoltanixStreaming : MonoBehaviour
 		// Snaps to the nearest cell centre. With a 128 offset, camera x 300 gives (300-128)/256 ≈
 		// 0.67, rounded to 1, so 256 + 128 = 384.
 		Vector3 playerPos = m_camera.position - Offset();
-		playerPos.x = Mathf.RoundToInt(playerPos.x / (float)size) * size;
-		playerPos.z = Mathf.RoundToInt(playerPos.z / (float)size) * size;
+		playerPos.x = Mathf.RoundToInt(playerPos.x / size) * size;
+		playerPos.z = Mathf.RoundToInt(playerPos.z / size) * size;
 		playerPos += Offset();
 		// Rays start at 15128 and reach 1000 down. Proxy boxes sit about 14500 above their child
 		// and span 256, so each box falls inside that range.
-		playerPos.y = 15000f + (float)size * 0.5f;
+		playerPos.y = 15000f + size * 0.5f;
 		// In a boss fight no ray runs, so every active cell gets disabled.
 		if (!BossFightHandler.IN_BOSS_FIGHT)
 		{
@@ -84,7 +84,7 @@ public class SoltanixStreaming : MonoBehaviour
 	{
 		RaycastHit hitInfo = default(RaycastHit);
 		Physics.Raycast(new Ray(playerPos + Vector3.forward * size * x + Vector3.right * size * z, Vector3.down * 2f), out hitInfo, 1000f);
-		if ((bool)hitInfo.transform)
+		if (hitInfo.transform)
 		{
 			Debug.DrawLine(playerPos + Vector3.forward * size * x + Vector3.right * size * z, hitInfo.point, Color.red);
 			// The ray has no mask, so whatever collider it hits must carry PublicGameObject.

@@ -630,7 +630,7 @@ namespace Landfall.Network
                     {
                         // Casting the name index to MatchMode assumes the enum values are 0, 1, 2
                         // in declared order.
-                        m_MatchmakingSettings.MatchMode = (MatchMode)(byte)i;
+                        m_MatchmakingSettings.MatchMode = (MatchMode)i;
                         // Selected by option text, since exclusions shift the dropdown indices.
                         SetMatchMode(m_MatchmakingSettings.MatchMode);
                         m_MatchModeDropdown.RefreshShownValue();
