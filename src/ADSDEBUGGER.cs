@@ -35,8 +35,7 @@ public class ADSDEBUGGER : MonoBehaviour
 	{
 		camMove = base.transform.root.GetComponentInChildren<CameraMovement>();
 		holding = base.transform.root.GetComponent<Holding>();
-		MonoBehaviour[] array = sctipsToDisable;
-		foreach (MonoBehaviour monoBehaviour in array)
+		foreach (MonoBehaviour monoBehaviour in sctipsToDisable)
 		{
 			monoBehaviour.enabled = false;
 		}

@@ -11,8 +11,8 @@ public class AllChildrenLerpUpRotation : MonoBehaviour
 	{
 		for (int i = 0; i < base.transform.childCount; i++)
 		{
-			Quaternion b = Quaternion.LookRotation(Vector3.Cross(base.transform.GetChild(i).transform.right, Vector3.up), Vector3.up);
-			base.transform.GetChild(i).rotation = Quaternion.Lerp(base.transform.GetChild(i).transform.rotation, b, amount);
+			Quaternion upright = Quaternion.LookRotation(Vector3.Cross(base.transform.GetChild(i).right, Vector3.up), Vector3.up);
+			base.transform.GetChild(i).rotation = Quaternion.Lerp(base.transform.GetChild(i).rotation, upright, amount);
 		}
 	}
 }

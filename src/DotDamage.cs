@@ -39,8 +39,7 @@ public class DotDamage : MonoBehaviour
 		mDamagables = new List<Damagable>();
 		mJoints = GetComponents<ConfigurableJoint>();
 		Damagable component;
-		Joint[] array = mJoints;
-		foreach (Joint joint in array)
+		foreach (Joint joint in mJoints)
 		{
 			if (!(joint.connectedBody == null))
 			{

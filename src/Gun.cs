@@ -303,7 +303,7 @@ public class Gun : TABGWeapon
     IEnumerator MovePartAfterOneFrame(Transform toMove, Vector3 localPos)
     {
         yield return new WaitForSeconds(0);
-        toMove.transform.position = transform.TransformPoint(localPos);
+        toMove.position = transform.TransformPoint(localPos);
     }
 
     void Update()

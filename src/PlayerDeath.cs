@@ -223,11 +223,7 @@ public class PlayerDeath : MonoBehaviour
             }
         }
         eyes.Blink();
-        Action<Vector3, Vector3, bool, Rigidbody> takeDamageAction = TakeDamageAction;
-        if (takeDamageAction != null)
-        {
-            takeDamageAction(damage, hitPoint, downDamage, hitRig);
-        }
+        TakeDamageAction?.Invoke(damage, hitPoint, downDamage, hitRig);
         if (netOwner != null && netOwner.IsMine() && IsNetownerTakeDamageAction != null)
         {
             IsNetownerTakeDamageAction(damage, hitPoint, downDamage, hitRig);
@@ -454,11 +450,7 @@ public class PlayerDeath : MonoBehaviour
             this.ragdoll.Fall(0.5f);
         }
         eyes.Blink();
-        Action<Vector3, Vector3, bool, Rigidbody> takeDamageAction = TakeDamageAction;
-        if (takeDamageAction != null)
-        {
-            takeDamageAction(vector, Vector3.zero, false, null);
-        }
+        TakeDamageAction?.Invoke(vector, Vector3.zero, false, null);
         GetComponent<MovementHandler>()?.TakeMovementDamage(vector.magnitude);
     }
     public static float globalDmgMultiplier = 0.65f;
@@ -516,7 +508,6 @@ public class PlayerDeath : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         this.TakeDamage(damage, Vector3.zero, true, null, true, false, null, null, true);
-        yield break;
     }
     public TimeHandler.TimeTransition downTimeCurve;
     private Standing standing;

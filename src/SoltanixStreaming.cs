@@ -82,15 +82,15 @@ public class SoltanixStreaming : MonoBehaviour
 
 	private void DoRay(Vector3 playerPos, float x, float z)
 	{
-		RaycastHit hitInfo = default(RaycastHit);
+		RaycastHit hitInfo;
 		Physics.Raycast(new Ray(playerPos + Vector3.forward * size * x + Vector3.right * size * z, Vector3.down * 2f), out hitInfo, 1000f);
 		if (hitInfo.transform)
 		{
 			Debug.DrawLine(playerPos + Vector3.forward * size * x + Vector3.right * size * z, hitInfo.point, Color.red);
 			// The ray has no mask, so whatever collider it hits must carry PublicGameObject.
-			if (!hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.transform.gameObject.activeSelf)
+			if (!hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.activeSelf)
 			{
-				hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.gameObject.SetActive(value: true);
+				hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.SetActive(value: true);
 			}
 			toDisable.Remove(hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.transform);
 		}
@@ -110,7 +110,7 @@ public class SoltanixStreaming : MonoBehaviour
 			gameObject.transform.localScale = Vector3.one * size;
 			gameObject.AddComponent<BoxCollider>();
 			gameObject.AddComponent<PublicGameObject>().publicGameObject = root.GetChild(i).gameObject;
-			gameObject.gameObject.layer = 27;
+			gameObject.layer = 27;
 		}
 	}
 

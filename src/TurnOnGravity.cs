@@ -26,8 +26,7 @@ public class TurnOnGravity : MonoBehaviour
 			if (mLifeTime > mTurnOnAfterSec)
 			{
 				mOnce = true;
-				Rigidbody[] array = mBodies;
-				foreach (Rigidbody rigidbody in array)
+				foreach (Rigidbody rigidbody in mBodies)
 				{
 					rigidbody.useGravity = true;
 				}

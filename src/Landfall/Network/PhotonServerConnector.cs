@@ -1243,9 +1243,8 @@ namespace Landfall.Network
         /// </summary>
         private IEnumerator TimeOutHook(float t, Action a = null)
         {
-            float timeToWait = t;
             float counter = 0;
-            while (counter <= timeToWait)
+            while (counter <= t)
             {
                 counter += Time.unscaledDeltaTime;
                 yield return null;

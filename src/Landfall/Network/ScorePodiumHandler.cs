@@ -40,8 +40,6 @@ namespace Landfall.Network
                 podium = m_Podiums[i];
                 player = players[i];
 
-                player = players[i];
-
                 // Shown first: an inactive podium hides its name text from GetComponentInChildren.
                 podium.SetActive(true);
                 podium.GetComponentInChildren<TextMeshPro>().text = player.PlayerName.ToUpper();
