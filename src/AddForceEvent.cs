@@ -20,19 +20,19 @@ public class AddForceEvent : MonoBehaviour
 	/// </summary>
 	public void Go()
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 direction = Vector3.zero;
 		if (forceDirection == ForceDirection.up)
 		{
-			zero = Vector3.up;
+			direction = Vector3.up;
 		}
 		if (forceDirection == ForceDirection.forward)
 		{
-			zero = rig.transform.forward;
+			direction = rig.transform.forward;
 		}
 		if (forceDirection == ForceDirection.currentVelocity)
 		{
-			zero = rig.velocity.normalized;
+			direction = rig.velocity.normalized;
 		}
-		rig.AddForce(zero * force, ForceMode.VelocityChange);
+		rig.AddForce(direction * force, ForceMode.VelocityChange);
 	}
 }

@@ -43,13 +43,13 @@ public class AddForceToSkydivingPlayerAboveThisPoint : MonoBehaviour
 			{
 				// The curve is read at each body's height above this object. A body at 110 over an
 				// object at 100 reads it at 10, and that value times 25 gives the lift.
-				float num = curve.Evaluate(rigidbody.transform.position.y - base.transform.position.y) * forceMultiplier;
+				float lift = curve.Evaluate(rigidbody.transform.position.y - base.transform.position.y) * forceMultiplier;
 				if (rigidbody == torso)
 				{
-					num *= torsoMultiplier;
+					lift *= torsoMultiplier;
 				}
 				// Acceleration mode, so the lift does not depend on each body's mass.
-				rigidbody.AddForce(Vector3.up * num, ForceMode.Acceleration);
+				rigidbody.AddForce(Vector3.up * lift, ForceMode.Acceleration);
 			}
 		}
 	}

@@ -28,16 +28,16 @@ public class AddScaleJiggleOnTextChange : MonoBehaviour
 			}
 			else
 			{
-				bool parsed = int.TryParse(text.text, out int result);
+				bool parsed = int.TryParse(text.text, out int value);
 				// Text that cannot be parsed as the previous value counts as 0.
-				int.TryParse(lastText, out int result2);
+				int.TryParse(lastText, out int lastValue);
 				if (parsed)
 				{
-					float num = (float)(result - result2) * 0.2f;
+					float force = (value - lastValue) * 0.2f;
 					// Only the sign matters here: a rise pushes 3, while a fall or no change
 					// pushes -3. Going from 5 to 12 gives 3.
-					num = ((!(num > 0f)) ? (-3) : 3);
-					scaleJiggle.AddForce(num * 1f);
+					force = force > 0f ? 3 : -3;
+					scaleJiggle.AddForce(force * 1f);
 				}
 				else
 				{

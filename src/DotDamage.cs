@@ -38,15 +38,15 @@ public class DotDamage : MonoBehaviour
 	{
 		mDamagables = new List<Damagable>();
 		mJoints = GetComponents<ConfigurableJoint>();
-		Damagable component;
+		Damagable damagable;
 		foreach (Joint joint in mJoints)
 		{
 			if (!(joint.connectedBody == null))
 			{
-				component = joint.connectedBody.gameObject.GetComponent<Damagable>();
-				if (!(component == null) && !(component.GetComponent<Rigidbody>() == null) && component.CurrentHealth > 0f)
+				damagable = joint.connectedBody.gameObject.GetComponent<Damagable>();
+				if (!(damagable == null) && !(damagable.GetComponent<Rigidbody>() == null) && damagable.CurrentHealth > 0f)
 				{
-					mDamagables.Add(component);
+					mDamagables.Add(damagable);
 				}
 			}
 		}
@@ -57,14 +57,14 @@ public class DotDamage : MonoBehaviour
 		// Timer restarts between -mRngTime and 0, so the next tick waits mInteval plus up to
 		// mRngTime seconds; 1 and 1 give 1 to 2 seconds.
 		mTimeSinceTick = UnityEngine.Random.Range(0f, mRngTime * -1f);
-		foreach (Damagable mDamagable in mDamagables)
+		foreach (Damagable damagable in mDamagables)
 		{
-			if (!(mDamagable == null))
+			if (!(damagable == null))
 			{
-				mDamagable.TakeDamage(UnityEngine.Random.insideUnitSphere.normalized * mDmg, base.transform.position);
-				Vector3 vector = UnityEngine.Random.onUnitSphere * mForce;
+				damagable.TakeDamage(UnityEngine.Random.insideUnitSphere.normalized * mDmg, base.transform.position);
+				Vector3 impulse = UnityEngine.Random.onUnitSphere * mForce;
 				// Impulse length is mForce scaled by a random 0.5 to 1.
-				GetComponent<Rigidbody>().AddForce(vector - vector * UnityEngine.Random.value * 0.5f, ForceMode.Impulse);
+				GetComponent<Rigidbody>().AddForce(impulse - impulse * UnityEngine.Random.value * 0.5f, ForceMode.Impulse);
 				Debug.Log("Dealing DMG");
 			}
 		}

@@ -15,8 +15,8 @@ public class DotJoints : MonoBehaviour
 
 	private void Update()
 	{
-		ConfigurableJoint[] components = GetComponents<ConfigurableJoint>();
-		foreach (ConfigurableJoint configurableJoint in components)
+		ConfigurableJoint[] joints = GetComponents<ConfigurableJoint>();
+		foreach (ConfigurableJoint configurableJoint in joints)
 		{
 			if (!configurableJoint.connectedBody || configurableJoint.connectedBody.transform.GetComponent<Damagable>() == null)
 			{

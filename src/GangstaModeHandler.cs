@@ -31,12 +31,12 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 			return;
 		}
 		EventInstance eventInstance = RuntimeManager.CreateInstance(player.m_holding.soundEvent);
-		PlayerSoundInfo item = new PlayerSoundInfo
+		PlayerSoundInfo soundInfo = new PlayerSoundInfo
 		{
 			m_player = player,
 			m_soundInstance = eventInstance
 		};
-		m_soundInfos.Add(item);
+		m_soundInfos.Add(soundInfo);
 		if (player.m_holding.isGMode)
 		{
 			// Set bonus needs two pieces of the TRI_POLOSKI set to turn on that parameter.
@@ -52,9 +52,9 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 	{
 		for (int i = 0; i < m_soundInfos.Count; i++)
 		{
-			FMOD.Studio.PLAYBACK_STATE pLAYBACK_STATE = new FMOD.Studio.PLAYBACK_STATE();
-			m_soundInfos[i].m_soundInstance.getPlaybackState(ref pLAYBACK_STATE);
-			if (pLAYBACK_STATE == FMOD.Studio.PLAYBACK_STATE.PLAYING)
+			FMOD.Studio.PLAYBACK_STATE playbackState = new FMOD.Studio.PLAYBACK_STATE();
+			m_soundInfos[i].m_soundInstance.getPlaybackState(ref playbackState);
+			if (playbackState == FMOD.Studio.PLAYBACK_STATE.PLAYING)
 			{
 				int timelinePosition;
 				m_soundInfos[i].m_soundInstance.getTimelinePosition(out timelinePosition);
@@ -102,27 +102,27 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 	/// </summary>
 	public void UpdateSound(Player player)
 	{
-		int num = -1;
+		int index = -1;
 		for (int i = 0; i < m_soundInfos.Count; i++)
 		{
 			if (m_soundInfos[i].m_player == player)
 			{
-				num = i;
+				index = i;
 				break;
 			}
 		}
-		if (num == -1)
+		if (index == -1)
 		{
 			return;
 		}
 		if (player.m_holding.isGMode)
 		{
-			PlaySound(m_soundInfos[num].m_soundInstance, player.m_characterGearHandler.IsSetBonusActive(Gear.SetBonus.TRI_POLOSKI, 2));
+			PlaySound(m_soundInfos[index].m_soundInstance, player.m_characterGearHandler.IsSetBonusActive(Gear.SetBonus.TRI_POLOSKI, 2));
 			return;
 		}
 		// Saves the position before stopping so a restart resumes there when nothing else plays.
-		m_soundInfos[num].m_soundInstance.getTimelinePosition(out m_soundTime);
-		m_soundInfos[num].m_soundInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+		m_soundInfos[index].m_soundInstance.getTimelinePosition(out m_soundTime);
+		m_soundInfos[index].m_soundInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
 	}
 
 	private void Update()

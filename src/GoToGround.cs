@@ -19,14 +19,14 @@ public class GoToGround : MonoBehaviour
 		for(int i = 0; i < points.Length; ++i)
 		{
 			Ray groundCheck = new Ray(points[i].transform.position, Vector3.down);
-			RaycastHit ray = new RaycastHit();
+			RaycastHit hit = new RaycastHit();
 			
-			if (Physics.Raycast(groundCheck, out ray, 5000f, mask))
+			if (Physics.Raycast(groundCheck, out hit, 5000f, mask))
 			{
-				float pointDist = Vector3.Distance(ray.point, points[i].transform.position);
+				float pointDist = Vector3.Distance(hit.point, points[i].transform.position);
 				// Only hits below the point count; the longest makes the highest point touch
 				// ground.
-				if (pointDist > dist && ray.point.y < points[i].transform.position.y)
+				if (pointDist > dist && hit.point.y < points[i].transform.position.y)
 				{
 					dist = pointDist;
 				}

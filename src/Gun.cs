@@ -811,11 +811,11 @@ public class Gun : TABGWeapon
     /// <summary>
     /// Reloads with an ammo count from the caller instead of the inventory count. Always returns 0.
     /// </summary>
-    public int ReloadGun(int b)
+    public int ReloadGun(int ammo)
     {
         if (!m_ammoType)
             return 0;
-        StartCoroutine(Reload(player, b));
+        StartCoroutine(Reload(player, ammo));
 
         return 0;
     }

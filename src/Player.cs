@@ -90,23 +90,23 @@ public class Player : MonoBehaviour
     /// </summary>
     internal void LookAt(Vector3 position, bool ignoreY = false, float lerpSpeed = 0f)
     {
-        Vector3 vector = position - m_head.transform.position;
-        Vector3 vector2 = vector;
-        vector2.y = 0f;
+        Vector3 direction = position - m_head.transform.position;
+        Vector3 flatDirection = direction;
+        flatDirection.y = 0f;
         if (ignoreY)
         {
-            vector = vector2;
+            direction = flatDirection;
         }
         // A non-zero lerpSpeed blends a fraction of the way per call, so it has to be called every
         // frame to arrive; zero snaps at once.
         if (lerpSpeed != 0f)
         {
-            xRot.rotation = Quaternion.Lerp(xRot.rotation, Quaternion.LookRotation(vector2), lerpSpeed);
-            yRot.rotation = Quaternion.Lerp(yRot.rotation, Quaternion.LookRotation(vector), lerpSpeed);
+            xRot.rotation = Quaternion.Lerp(xRot.rotation, Quaternion.LookRotation(flatDirection), lerpSpeed);
+            yRot.rotation = Quaternion.Lerp(yRot.rotation, Quaternion.LookRotation(direction), lerpSpeed);
             return;
         }
-        xRot.rotation = Quaternion.LookRotation(vector2);
-        yRot.rotation = Quaternion.LookRotation(vector);
+        xRot.rotation = Quaternion.LookRotation(flatDirection);
+        yRot.rotation = Quaternion.LookRotation(direction);
     }
 
     private void Update()
@@ -166,12 +166,12 @@ public class Player : MonoBehaviour
         {
             return localPlayer;
         }
-        NetworkOwner component = objectAsking.GetComponent<NetworkOwner>();
-        if (component == null || component.OwnerRoot() == null)
+        NetworkOwner networkOwner = objectAsking.GetComponent<NetworkOwner>();
+        if (networkOwner == null || networkOwner.OwnerRoot() == null)
         {
             return null;
         }
-        return component.OwnerRoot().GetComponent<Player>();
+        return networkOwner.OwnerRoot().GetComponent<Player>();
     }
 
     /// <summary>
@@ -307,7 +307,7 @@ public class Player : MonoBehaviour
         // The FMOD listener and post-processing sit on the player camera and are enabled only for
         // the local player, so a scene keeps a single listener.
         m_studioListener = m_playerCamera.GetComponent<FMODUnity.StudioListener>();
-        PostProcessingBehaviour component = m_playerCamera.GetComponent<PostProcessingBehaviour>();
+        PostProcessingBehaviour postProcessing = m_playerCamera.GetComponent<PostProcessingBehaviour>();
         m_player2dSFX = GetComponentInChildren<Player2dSFX>();
         m_resurection = GetComponent<Resurection>();
         m_altarSummon = GetComponent<AltarReviveHandler>();
@@ -315,7 +315,7 @@ public class Player : MonoBehaviour
         BlessingMenu = GetComponentInChildren<BlessingsMenu>();
         rigHolder = GetComponent<RigidbodyHolder>();
         m_studioListener.enabled = local;
-        component.enabled = local;
+        postProcessing.enabled = local;
         if (local)
         {
             localPlayer = this;
@@ -404,9 +404,9 @@ public class Player : MonoBehaviour
     /// </summary>
     private float GetHealth()
     {
-        float num = Mathf.Pow(stats.Health(), 0.7f) - 1f;
-        num *= 0.4f;
-        return 1f + num;
+        float extra = Mathf.Pow(stats.Health(), 0.7f) - 1f;
+        extra *= 0.4f;
+        return 1f + extra;
     }
 
 

@@ -49,10 +49,10 @@ public class PlayerDeath : MonoBehaviour
         this.m_netPlayer = base.GetComponent<Landfall.Network.NetworkPlayer>();
         if (InventoryUI.instance != null)
         {
-            Downedtexttag component = InventoryUI.instance.GetComponentInChildren<Downedtexttag>();
-            if (component != null)
+            Downedtexttag downedTextTag = InventoryUI.instance.GetComponentInChildren<Downedtexttag>();
+            if (downedTextTag != null)
             {
-                this.m_downedEffect = component.GetComponent<SendImpulse>();
+                this.m_downedEffect = downedTextTag.GetComponent<SendImpulse>();
             }
         }
     }
@@ -258,8 +258,8 @@ public class PlayerDeath : MonoBehaviour
             if (wrapper == null)
                 wrapper = new ForceWrapper(hitNormal, sliceID, materialID);
             // byte.MaxValue marks no owner, and also no slice or material in the default wrapper.
-            byte obj = netOwner == null ? byte.MaxValue : netOwner.OwnerID;
-            m_OnDamageEvent(damage, wrapper, obj);
+            byte ownerID = netOwner == null ? byte.MaxValue : netOwner.OwnerID;
+            m_OnDamageEvent(damage, wrapper, ownerID);
         }
     }
 
@@ -282,15 +282,15 @@ public class PlayerDeath : MonoBehaviour
         if (this.dead != setDead)
         {
             this.player.m_weaponHandler.CurrentWeapon = this.player.m_weaponHandler.CurrentWeapon;
-            Pickup equipmentInSlot = this.player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.ArmorSlot);
-            if (equipmentInSlot)
+            Pickup armor = this.player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.ArmorSlot);
+            if (armor)
             {
-                this.player.m_characterGearHandler.AttachGear(equipmentInSlot.GetComponent<GearPickup>().gear);
+                this.player.m_characterGearHandler.AttachGear(armor.GetComponent<GearPickup>().gear);
             }
-            Pickup equipmentInSlot2 = this.player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.HeadSlot);
-            if (equipmentInSlot2)
+            Pickup helmet = this.player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.HeadSlot);
+            if (helmet)
             {
-                this.player.m_characterGearHandler.AttachGear(equipmentInSlot2.GetComponent<GearPickup>().gear);
+                this.player.m_characterGearHandler.AttachGear(helmet.GetComponent<GearPickup>().gear);
             }
         }
         this.health = setHealth;
@@ -321,20 +321,20 @@ public class PlayerDeath : MonoBehaviour
         {
             DieActionWithPlayer.Invoke(player);
         }
-        GameObject primaryWeapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot01);
-        if (primaryWeapon)
+        GameObject weapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot01);
+        if (weapon)
         {
-            UnityEngine.Object.Destroy(primaryWeapon);
+            UnityEngine.Object.Destroy(weapon);
         }
-        primaryWeapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot02);
-        if (primaryWeapon)
+        weapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot02);
+        if (weapon)
         {
-            UnityEngine.Object.Destroy(primaryWeapon);
+            UnityEngine.Object.Destroy(weapon);
         }
-        primaryWeapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot03);
-        if (primaryWeapon)
+        weapon = this.player.m_inventory.GetEquipmentPickup(Pickup.EquipSlots.WeaponSlot03);
+        if (weapon)
         {
-            UnityEngine.Object.Destroy(primaryWeapon);
+            UnityEngine.Object.Destroy(weapon);
         }
         this.health = 0f;
         this.player.m_characterGearHandler.RemoveGear(Gear.GearType.ARMOR);
@@ -396,11 +396,11 @@ public class PlayerDeath : MonoBehaviour
             // attachments and then selected.
             if ((this.m_netPlayer && this.m_netPlayer.GetVeryAliveTeamMateCount() > 0) || !PhotonServerConnector.IsNetworkMatch)
             {
-                Pickup equipmentInSlot = this.player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
-                if (equipmentInSlot)
+                Pickup weapon = this.player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
+                if (weapon)
                 {
                     this.player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot01);
-                    this.player.m_interactionHandler.Drop(equipmentInSlot.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot01, false, false);
+                    this.player.m_interactionHandler.Drop(weapon.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot01, false, false);
                 }
                 this.player.m_weaponHandler.CurrentWeapon = Pickup.EquipSlots.WeaponSlot01;
             }
@@ -431,10 +431,10 @@ public class PlayerDeath : MonoBehaviour
     /// </summary>
     public void DamagePlayer(float dmg, Vector3 dir)
     {
-        Vector3 vector = dir.normalized * dmg;
+        Vector3 damage = dir.normalized * dmg;
         if (this.hasControll.hasControl || this.hasControll.hasVisualControl)
         {
-            this.damageEffects.TakeDamage(vector, false);
+            this.damageEffects.TakeDamage(damage, false);
             if (this.SFX)
             {
                 this.SFX.TakeDamage();
@@ -445,13 +445,13 @@ public class PlayerDeath : MonoBehaviour
             }
         }
         // Above 80 the player falls for 0.5 seconds.
-        if (vector.magnitude > 80f)
+        if (damage.magnitude > 80f)
         {
             this.ragdoll.Fall(0.5f);
         }
         eyes.Blink();
-        TakeDamageAction?.Invoke(vector, Vector3.zero, false, null);
-        GetComponent<MovementHandler>()?.TakeMovementDamage(vector.magnitude);
+        TakeDamageAction?.Invoke(damage, Vector3.zero, false, null);
+        GetComponent<MovementHandler>()?.TakeMovementDamage(damage.magnitude);
     }
     public static float globalDmgMultiplier = 0.65f;
 

@@ -28,12 +28,12 @@ public class PlayerKnockback : MonoBehaviour
         for (int i = 0; i < m_rigidbodies.Count; i++)
         {
             Rigidbody rigidbody = m_rigidbodies[i];
-            float num = 1f;
+            float multiplier = 1f;
             if (rig == rigidbody)
             {
-                num *= 1f;
+                multiplier *= 1f;
             }
-            rigidbody.AddForce(force * num * 20f, ForceMode.Impulse);
+            rigidbody.AddForce(force * multiplier * 20f, ForceMode.Impulse);
         }
     }
 

@@ -293,28 +293,28 @@ namespace Landfall.Network
             {
                 yield return null;
             }
-            int time2 = (pingSender.isDone ? pingSender.time : int.MaxValue);
-            a(time2);
+            int pingTime = (pingSender.isDone ? pingSender.time : int.MaxValue);
+            a(pingTime);
             pingSender.DestroyPing();
             m_numPingsDone++;
             // Only the last finished ping picks the region; the lowest time wins and ties keep the
             // earlier index.
             if (m_numPingsDone >= m_regionPings.Length)
             {
-                int num = 0;
-                int num2 = int.MaxValue;
+                int closestIndex = 0;
+                int lowestPing = int.MaxValue;
                 for (int j = 0; j < m_regionPings.Length; j++)
                 {
-                    if (m_regionPings[j] < num2)
+                    if (m_regionPings[j] < lowestPing)
                     {
-                        num = j;
-                        num2 = m_regionPings[j];
+                        closestIndex = j;
+                        lowestPing = m_regionPings[j];
                     }
                 }
                 m_refreshing = false;
                 // Setting the dropdown value fires RegionSwitch, which reconnects to the chosen
                 // region.
-                m_RegionDropdown.value = num;
+                m_RegionDropdown.value = closestIndex;
             }
         }
         #endregion
@@ -882,7 +882,7 @@ namespace Landfall.Network
             string ticket = GetTicket();
 
             // Member count is sent as one byte, clamped to 1..255.
-            byte num = (byte)(Mathf.Clamp(m_SteamLobby.NumberOfMembers, 1, 255));
+            byte numberOfMembers = (byte)(Mathf.Clamp(m_SteamLobby.NumberOfMembers, 1, 255));
 
             bool isMaster = SteamManager.Initialized ? m_SteamLobby.IsMaster : true;
             ulong loginKey = m_SteamLobby.CurrentLobby.m_SteamID;
@@ -918,7 +918,7 @@ namespace Landfall.Network
                     w.Write(GraveStoneText);
                     w.Write(loginKey);
                     w.Write(isMaster);
-                    w.Write(num);
+                    w.Write(numberOfMembers);
 
 
                     // WRITE GEAR

@@ -791,10 +791,10 @@ namespace Landfall.Network
 				using (BinaryReader reader = new BinaryReader(stream))
 				{
 					byte ID = reader.ReadByte();
-					byte nameByteCount = reader.ReadByte();
+					byte messageByteCount = reader.ReadByte();
 					// The byte count comes from one byte, so a message holds at most 255 bytes of
 					// UTF-16, which is 127 characters.
-					string message = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(nameByteCount));
+					string message = System.Text.Encoding.Unicode.GetString(reader.ReadBytes(messageByteCount));
 
 					TABGPlayerClient player = FindAlivePlayer(ID);
 
@@ -820,12 +820,12 @@ namespace Landfall.Network
 
 			ReviveState reviveState = (ReviveState)bytes[0];
 
-			byte revivedState = bytes[1];
-			byte revivingState = bytes[2];
+			byte revivedIndex = bytes[1];
+			byte revivingIndex = bytes[2];
 
 			// The revived player is looked up before the switch. It is used without a null check
 			// in the Start, Stop and Finished branches.
-			TABGPlayerClient revivedPlayer = FindAlivePlayer(revivedState);
+			TABGPlayerClient revivedPlayer = FindAlivePlayer(revivedIndex);
 
 			switch (reviveState)
 			{
@@ -834,11 +834,11 @@ namespace Landfall.Network
 						// Only Start packets carry a fourth byte, the revive timer.
 						byte reviveTimer = bytes[3];
 
-						if (revivingState == LocalPlayer.PlayerIndex)
+						if (revivingIndex == LocalPlayer.PlayerIndex)
 						{
 							LocalPlayer.NetworkPlayerHandler.StartReviving(revivedPlayer, reviveTimer);
 						}
-						else if (revivedState == LocalPlayer.PlayerIndex)
+						else if (revivedIndex == LocalPlayer.PlayerIndex)
 						{
 							LocalPlayer.NetworkPlayerHandler.StartBeingRevived(reviveTimer);
 						}
@@ -851,7 +851,7 @@ namespace Landfall.Network
 				case ReviveState.Stop:
 					// A local reviver already handles its own stop, so only remote revived players
 					// are told to stop.
-					if (revivingState == LocalPlayer.PlayerIndex)
+					if (revivingIndex == LocalPlayer.PlayerIndex)
 					{
 						//If you are reviving someone else your self.
 						//Do nothing, we already have local added revinge catch
@@ -866,7 +866,7 @@ namespace Landfall.Network
 						// Revive runs before the finished callbacks, so they see the player in the
 						// revived state.
 						revivedPlayer.Revive();
-						if (revivingState == LocalPlayer.PlayerIndex)
+						if (revivingIndex == LocalPlayer.PlayerIndex)
 						{
 							LocalPlayer.NetworkPlayerHandler.FinishedReviving(revivedPlayer);
 						}
