@@ -19,7 +19,7 @@ public class AddScaleJiggleOnTextChange : MonoBehaviour
 
 	private void Update()
 	{
-		if (!(text.text == lastText))
+		if (text.text != lastText)
 		{
 			// The first change after Start never jiggles.
 			if (first)

@@ -41,10 +41,10 @@ public class DotDamage : MonoBehaviour
 		Damagable damagable;
 		foreach (Joint joint in mJoints)
 		{
-			if (!(joint.connectedBody == null))
+			if (joint.connectedBody != null)
 			{
 				damagable = joint.connectedBody.gameObject.GetComponent<Damagable>();
-				if (!(damagable == null) && !(damagable.GetComponent<Rigidbody>() == null) && damagable.CurrentHealth > 0f)
+				if (damagable != null && damagable.GetComponent<Rigidbody>() != null && damagable.CurrentHealth > 0f)
 				{
 					mDamagables.Add(damagable);
 				}
@@ -59,7 +59,7 @@ public class DotDamage : MonoBehaviour
 		mTimeSinceTick = UnityEngine.Random.Range(0f, mRngTime * -1f);
 		foreach (Damagable damagable in mDamagables)
 		{
-			if (!(damagable == null))
+			if (damagable != null)
 			{
 				damagable.TakeDamage(UnityEngine.Random.insideUnitSphere.normalized * mDmg, base.transform.position);
 				Vector3 impulse = UnityEngine.Random.onUnitSphere * mForce;

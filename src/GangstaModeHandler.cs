@@ -68,7 +68,7 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 	{
 		for (int i = 0; i < m_soundInfos.Count; i++)
 		{
-			if (!(m_soundInfos[i].m_player == player))
+			if (m_soundInfos[i].m_player != player)
 			{
 				continue;
 			}
