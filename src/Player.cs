@@ -325,7 +325,7 @@ public class Player : MonoBehaviour
             m_characterCamera = GetComponentInChildren<UICharacterCamera>();
             m_characterCamera.Initialize();
             // The inventory UI is created once per scene and never in the main menu.
-            if(Application.loadedLevelName != "MainMenu" && InventoryUI.instance == null)
+            if(Application.loadedLevelName != ReloadScene.MENU_SCENE && InventoryUI.instance == null)
             {
                 m_SpawnedInventory = Instantiate(m_inventoryPrefab);
             }

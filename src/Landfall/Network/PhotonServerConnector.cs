@@ -289,7 +289,7 @@ namespace Landfall.Network
         {
             Ping pingSender = new Ping(address);
             float time = Time.unscaledTime;
-            while (Time.unscaledTime - time < 10f && !pingSender.isDone)
+            while (Time.unscaledTime - time < TIMEOUT_AFTER_SECONDS && !pingSender.isDone)
             {
                 yield return null;
             }
@@ -599,7 +599,7 @@ namespace Landfall.Network
         /// Runs p after func turns true or after t unscaled seconds, whichever comes first; p runs
         /// in both cases.
         /// </summary>
-        private IEnumerator WaitForThen(Func<bool> func, Action p, float t = 10)
+        private IEnumerator WaitForThen(Func<bool> func, Action p, float t = TIMEOUT_AFTER_SECONDS)
         {
             float timeNow = Time.unscaledTime;
             while (!func.Invoke() && Time.unscaledTime < timeNow + t)
@@ -875,7 +875,7 @@ namespace Landfall.Network
                 return;
             }
 
-            StartTimeOutHook(10, TimeOut);
+            StartTimeOutHook(TIMEOUT_AFTER_SECONDS, TimeOut);
 
             HideLobbyUI();
 
@@ -1064,7 +1064,7 @@ namespace Landfall.Network
             }
 
             m_NumberOfConnectionAttempts++;
-            if (m_NumberOfConnectionAttempts >= 10)
+            if (m_NumberOfConnectionAttempts >= NUMBER_OF_MAX_ATTEMPTS)
             {
                 GlobalCanvasSingleton.Instance.UIMessageBox.QueueMessage(ErrorMessages.MATCHMAKING_FAILED, ReloadScene.LoadMenuSceneNow);
                 yield break;

@@ -81,7 +81,7 @@ namespace Landfall.Network
 			m_SyncWatchers = new Dictionary<int, ProjectileSyncWatcher>();
 			m_UpdateHandlerQueue = new ThreadSafeQueue<EventData>();
 			// A new match has not started until the server says so.
-			ClientGameHandler.CurrentGameState = default(GameState);
+			ClientGameHandler.CurrentGameState = GameState.Waiting;
 		}
 
 		/// <summary>
