@@ -1,7 +1,4 @@
 using UnityEngine;
-/// <summary>
-/// Has no fields and no methods.
-/// </summary>
 public class AddRandomPrefabChildren : MonoBehaviour
 {
 }

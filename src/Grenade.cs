@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Component whose Start and Update do nothing.
-/// </summary>
 public class Grenade : MonoBehaviour
 {
     void Start()

@@ -1,7 +1,4 @@
 using UnityEngine;
-/// <summary>
-/// Has no fields, and its Start and Update are empty.
-/// </summary>
 public class IsSticky : MonoBehaviour
 {
 	private void Start()
