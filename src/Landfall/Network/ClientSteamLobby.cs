@@ -9,8 +9,7 @@ namespace Landfall.Network
 	/// The Steam party the player queues with. It lives across scene loads (the connector keeps it in a static field)
 	/// and drives the menu connector it is bound to: the players-in-lobby text, the leave button, the dropdowns, the
 	/// party's gear and, when every member is ready, StartGame. The master decides region, match mode and room; the
-	/// other members follow. With the Steam stand-in the party holds only the local player, and a party is keyed by its
-	/// owner's Steam id (the login key the server groups players by).
+	/// other members follow. A party is keyed by its owner's Steam id (the login key the server groups players by).
 	/// </summary>
 	public class ClientSteamLobby
 	{
