@@ -76,7 +76,7 @@ public class SoltanixStreaming : MonoBehaviour
 		}
 		for (int j = 0; j < toDisable.Count; j++)
 		{
-			toDisable[j].gameObject.SetActive(value: false);
+			toDisable[j].gameObject.SetActive(false);
 		}
 	}
 
@@ -90,7 +90,7 @@ public class SoltanixStreaming : MonoBehaviour
 			// The ray has no mask, so whatever collider it hits must carry PublicGameObject.
 			if (!hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.activeSelf)
 			{
-				hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.SetActive(value: true);
+				hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.SetActive(true);
 			}
 			toDisable.Remove(hitInfo.transform.GetComponent<PublicGameObject>().publicGameObject.transform);
 		}
@@ -103,14 +103,14 @@ public class SoltanixStreaming : MonoBehaviour
 		root = UnityEngine.Object.FindObjectOfType<Terrain>().transform.root;
 		for (int i = 0; i < root.childCount; i++)
 		{
-			GameObject gameObject = new GameObject(root.GetChild(i).name);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.position = root.GetChild(i).position + Offset() + Vector3.up * 14500f;
-			gameObject.transform.rotation = root.GetChild(i).rotation;
-			gameObject.transform.localScale = Vector3.one * size;
-			gameObject.AddComponent<BoxCollider>();
-			gameObject.AddComponent<PublicGameObject>().publicGameObject = root.GetChild(i).gameObject;
-			gameObject.layer = 27;
+			GameObject proxy = new GameObject(root.GetChild(i).name);
+			proxy.transform.parent = base.transform;
+			proxy.transform.position = root.GetChild(i).position + Offset() + Vector3.up * 14500f;
+			proxy.transform.rotation = root.GetChild(i).rotation;
+			proxy.transform.localScale = Vector3.one * size;
+			proxy.AddComponent<BoxCollider>();
+			proxy.AddComponent<PublicGameObject>().publicGameObject = root.GetChild(i).gameObject;
+			proxy.layer = 27;
 		}
 	}
 

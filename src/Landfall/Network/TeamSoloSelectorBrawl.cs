@@ -22,11 +22,11 @@ namespace Landfall.Network
                 return;
             }
 
-            MatchMode gameMode = MatchMode.SOLO;
+            MatchMode matchMode = MatchMode.SOLO;
 
-            gameMode = (MatchMode)PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.MATCHMODE_KEY];
+            matchMode = (MatchMode)PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.MATCHMODE_KEY];
 
-            switch (gameMode)
+            switch (matchMode)
             {
                 case MatchMode.SOLO:
                     m_SoloWalls.SetActive(true);
