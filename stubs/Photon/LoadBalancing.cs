@@ -39,6 +39,8 @@ namespace ExitGames.Client.Photon.LoadBalancing
 	{
 		public const byte UserId = 225;
 		public const byte MasterPeerCount = 227;
+		public const byte Add = 238;
+		public const byte Remove = 239;
 		public const byte GameProperties = 248;
 		public const byte ActorList = 252;
 		public const byte ActorNr = 254;

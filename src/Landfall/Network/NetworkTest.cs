@@ -77,10 +77,9 @@ namespace Landfall.Network
 
             Dictionary<byte, object> param = new Dictionary<byte, object>();
 
-            // Parameter keys 239 and 238 carry the groups to remove and to add; the remove entry
-            // is only sent once a group was already joined.
-            if (oldgroup != null) { param[(byte)127 + 112] = oldgroup; }
-            if (m_Groups != null) { param[(byte)127 + 111] = m_Groups; }
+            // The remove entry is only sent once a group was already joined.
+            if (oldgroup != null) { param[Ext.ParameterCode.Remove] = oldgroup; }
+            if (m_Groups != null) { param[Ext.ParameterCode.Add] = m_Groups; }
 
             // m_Peer is connected in Start; the change is sent at its next Service in Update.
             m_Peer.OpCustom((byte)OperationCode.ChangeGroup, param, true); // this is an immediate operation and will change group memberships directly, so don't switch our current group
