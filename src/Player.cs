@@ -327,7 +327,7 @@ public class Player : MonoBehaviour
             // The inventory UI is created once per scene and never in the main menu.
             if(Application.loadedLevelName != ReloadScene.MENU_SCENE && InventoryUI.instance == null)
             {
-                m_SpawnedInventory = Instantiate(m_inventoryPrefab);
+                Instantiate(m_inventoryPrefab);
             }
         }
     }

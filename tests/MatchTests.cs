@@ -121,6 +121,7 @@ public class MatchTests
 		True(old == null && Me.gameObject.activeSelf && Me.GetComponent<HasControl>().hasControl && In<Gear>(Me) != null);
 		Equal(("(LOCAL)0 : " + C.PlayerName, 3f, 90f), (Me.name, Me.transform.position.x, Mathf.Round(Me.transform.eulerAngles.y)));
 		Equal(H.LocalPlayer.PlayerHip, Get<Transform>(st, "m_camera"));
+		NotNull(InventoryUI.instance);
 		Join(1, 1);
 		Die(1);
 		Join(2, C.GroupIndex);
